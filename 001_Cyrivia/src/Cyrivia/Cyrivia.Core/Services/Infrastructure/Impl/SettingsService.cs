@@ -1,0 +1,62 @@
+using System;
+using System.Reflection;
+using Newtonsoft.Json;
+using Xamarin.Essentials;
+
+namespace Cyrivia.Services.Infrastructure.Impl
+{
+    /// <summary>
+    /// Settings service which utilties Xamarin.Essential's <see cref="Xamarin.Essentials.Preferences"/>
+    /// </summary>
+    internal class SettingsService : ISettingsService
+    {
+        public void AddOrUpdateValue<T>(string key, T value)
+        {
+            if (value == null)
+            {
+                throw new ArgumentNullException(nameof(value));
+            }
+
+            if (value.GetType().GetTypeInfo().IsClass)
+            {
+                Preferences.Set(key, JsonConvert.SerializeObject(value));
+            }
+            else
+            {
+                AddOrUpdateValue(key, value);
+            }
+        }
+
+        public void Clear()
+        {
+            Xamarin.Essentials.Preferences.Clear();
+        }
+
+        public bool Contains(string key)
+        {
+            return Xamarin.Essentials.Preferences.ContainsKey(key);
+        }
+
+        public T GetValueOrDefault<T>(string key, T defaultValue = default(T))
+        {
+            if (typeof(T).GetTypeInfo().IsClass)
+            {
+                var json = Xamarin.Essentials.Preferences.Get(key, null) as string;
+                if (!string.IsNullOrWhiteSpace(json))
+                {
+                    var value = JsonConvert.DeserializeObject<T>(json);
+                    return value;
+                }
+
+                return defaultValue;
+            }
+
+            return GetValueOrDefault(key, default(T));
+        }
+
+        public void Remove(string key)
+        {
+            Xamarin.Essentials.Preferences.Remove(key);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Mvvm;
+
+namespace Cyrivia.ViewModels
+{
+    public class PowerTimerSettingsPageViewModel : BindableBase
+    {
+        public PowerTimerSettingsPageViewModel()
+        {
+        }
+    }
+}

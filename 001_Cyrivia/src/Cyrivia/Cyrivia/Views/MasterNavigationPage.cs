@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Cyrivia.Views
+{
+	class MasterNavigationPage : NavigationPage
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Cyrivia.Controls
+{
+    public class CustomEntry : Entry
+    {
+        public CustomEntry()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Cyrivia.Effects
+{
+    public class ClearEntryEffect : RoutingEffect
+    {
+        public ClearEntryEffect() : base("Effects.ClearEntryEffect")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cyrivia.Models
+{
+    public class WatchMessage
+    {
+        public WatchMessage()
+        {
+        }
+    }
+}

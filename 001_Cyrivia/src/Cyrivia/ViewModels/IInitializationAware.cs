@@ -1,0 +1,8 @@
+namespace Cyrivia.ViewModels
+{
+    public interface IInitializationAware
+    {
+        void Initialize(object initParams);
+        void Unitialize();
+    }
+}

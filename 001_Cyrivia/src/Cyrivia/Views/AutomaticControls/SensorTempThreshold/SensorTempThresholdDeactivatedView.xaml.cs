@@ -1,0 +1,15 @@
+using Cyrivia.Properties;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Cyrivia.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SensorTempThresholdDeactivatedView : Grid
+    {
+        public SensorTempThresholdDeactivatedView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Cyrivia.HomeActiveModes.Views
+{
+    public partial class TempDiffView : ContentView
+	{
+		public TempDiffView ()
+		{
+			InitializeComponent ();
+		}
+	}
+}

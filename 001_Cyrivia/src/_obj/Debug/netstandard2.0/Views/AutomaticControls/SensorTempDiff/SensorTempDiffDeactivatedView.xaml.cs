@@ -1,0 +1,26 @@
+namespace Cyrivia.Views {
+    using Cyrivia.Common;
+    using Cyrivia.ViewModels;
+    using Cyrivia.Properties;
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+
+    [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/AutomaticControls/SensorTempDiff/SensorTempDiffDeactivatedView.xaml")]
+    public partial class SensorTempDiffDeactivatedView : Grid {
+
+        public SensorTempDiffDeactivatedView() {
+            this.InitializeComponent();
+        }
+
+        protected override void OnBindingContextChanged() {
+            base.OnBindingContextChanged();
+
+            if (this.BindingContext is SensorTempDiffActivatedViewModel vm) {
+                vm.PropertyChanged += Vm_PropertyChanged;
+            }
+        }
+
+        private void Vm_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+        }
+    }
+}
