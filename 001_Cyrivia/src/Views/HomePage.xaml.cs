@@ -90,11 +90,11 @@ namespace Cyrivia.Views
             bool isConnected = device.IsConnectedAndPoweredOn;
 
             _speedSliderView.IsVisible = isConnected;
-            _fanLogo.Source = device.ConnectionState == FanDeviceConnectionState.PoweredOn ? "cyrivia_on" : "cyrivia_off";
+            _fanLogo.Source = device.IsConnectedAndPoweredOn ? "cyrivia_on" : "cyrivia_off";
 
             if (isConnected) {
                 if (!_fanLogo.AnimationIsRunning(_fanAnimHandle)) {
-                    _fanLogo.StartAnimation(_fanAnimHandle, v => _fanLogo.Rotation = v, 0, 360, TimeSpan.FromMilliseconds(2200), repeat: true);
+                    _fanLogo.StartAnimation(_fanAnimHandle, v => _fanLogo.Rotation = v, 0, 360, TimeSpan.FromMilliseconds(2200), autoRepeat: true, autoReverse: false);
                 }
             }
             else {
@@ -111,7 +111,7 @@ namespace Cyrivia.Views
                     _fanBtn.StartAnimation(_oscillationAnimHandle, v => {
                         _fanBtn.Rotation = v;
                         fanPowerImg.Rotation = v;
-                    }, -25, 25, TimeSpan.FromMilliseconds(6000), repeat: true, reverseRepeat: true);
+                    }, -25, 25, TimeSpan.FromMilliseconds(6000), autoRepeat: true, autoReverse: true);
                 }
             }
             else {

@@ -11,14 +11,14 @@ using Plugin.CurrentActivity;
 using Prism;
 using Prism.Ioc;
 using Cyrivia.Services.Infrastructure;
-using Cyrivia.Android.Services;
+using Cyrivia.Droid.Services;
 using Android.Widget;
 using Cyrivia.Droid.Controls;
 using Cyrivia.Services;
 using Acr.UserDialogs;
 
 namespace Cyrivia.Droid {
-    [Activity(Label = "@string/app_name", Icon = "@mipmap/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, LaunchMode = LaunchMode.SingleTop, ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Label = "@string/app_name", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, LaunchMode = LaunchMode.SingleTop, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity {
         BluetoothReceiver receiver;
         App _app;

@@ -1152,6 +1152,9 @@ namespace Cyrivia.Droid {
             // aapt resource value: 0x7f02017d
             public const int avd_show_password_3 = 2130837885;
             
+            // aapt resource value: 0x7f02017e
+            public const int ic_close = 2130837886;
+            
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -1603,6 +1606,51 @@ namespace Cyrivia.Droid {
             }
             
             private Id() {
+            }
+        }
+        
+        public class Layout {
+            
+            // aapt resource value: 0x7f040000
+            public const int Tabbar = 2130968576;
+            
+            // aapt resource value: 0x7f040001
+            public const int Toolbar = 2130968577;
+            
+            // aapt resource value: 0x7f040002
+            public const int time_picker_ex = 2130968578;
+            
+            static Layout() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Layout() {
+            }
+        }
+        
+        public class String {
+            
+            // aapt resource value: 0x7f0b0000
+            public const int app_name = 2131427328;
+            
+            static String() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private String() {
+            }
+        }
+        
+        public class Style {
+            
+            // aapt resource value: 0x7f0c0000
+            public const int MainTheme = 2131492864;
+            
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style() {
             }
         }
     }

@@ -9,6 +9,10 @@ namespace Cyrivia
     using Xamarin.Forms;
     using Cyrivia.Utility;
     using System.Threading.Tasks;
+    using Cyrivia.Services.Impl;
+    using Cyrivia.Services.Infrastructure.Impl;
+    using Cyrivia.ViewModels;
+    using Cyrivia.Views;
 
     public partial class App : PrismApplication
     {
@@ -16,6 +20,24 @@ namespace Cyrivia
         public App() : this(null) { }
 
         public App(IPlatformInitializer platformInitializer) : base(platformInitializer) { }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<ISettingsService, SettingsService>();
+            containerRegistry.RegisterSingleton<IAppSettingsService, AppSettingsService>();
+            containerRegistry.RegisterSingleton<IDeviceService, DeviceService>();
+
+            containerRegistry.RegisterForNavigation<MasterNavigationPage>();
+            containerRegistry.RegisterForNavigation<PairingPage, PairingPageViewModel>();
+            containerRegistry.RegisterForNavigation<PairingSaveDevicePage, PairingSaveDevicePageViewModel>();
+            containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+            containerRegistry.RegisterForNavigation<PreferencesPage, PreferencesPageViewModel>();
+            containerRegistry.RegisterForNavigation<AboutPage, AboutPageViewModel>();
+            containerRegistry.RegisterForNavigation<PowerTimerSettingsPage, PowerTimerSettingsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AutomaticControlsSettingsPage, AutomaticControlsSettingsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ConnectedSensorsPage, ConnectedSensorsPageViewModel>();
+            containerRegistry.RegisterForNavigation<SelectSensorPage, SelectSensorPageViewModel>();
+        }
 
         protected override void OnInitialized()
         {

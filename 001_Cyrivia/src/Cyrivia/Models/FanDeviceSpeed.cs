@@ -16,6 +16,10 @@ namespace Cyrivia.Models
 		public const int Min = 1;
 		public const int Max = 15;
 
+		public static FanDeviceSpeed Low => new FanDeviceSpeed(Min);
+		public static FanDeviceSpeed AlsoRaSprach => new FanDeviceSpeed(7);
+		public static FanDeviceSpeed High => new FanDeviceSpeed(Max);
+
 		public FanDeviceSpeed() { }
 
 		public FanDeviceSpeed(double value)

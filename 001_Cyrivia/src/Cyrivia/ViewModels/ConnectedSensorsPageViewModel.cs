@@ -55,7 +55,7 @@ namespace Cyrivia.ViewModels
         
         private async void CalibrateSensors()
         {
-            if (SensorItems.Count() != 2 || !Device.TempSensorA.IsValid() || !Device.TempSensorB.IsValid())
+            if (Device.TempSensorA?.IsValid() != true || Device.TempSensorB?.IsValid() != true)
             {
                 await _pageDialogService.DisplayAlertAsync(
                     Resources.ErrorMsgBoxTitle,

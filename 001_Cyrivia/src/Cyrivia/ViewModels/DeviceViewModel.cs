@@ -81,7 +81,7 @@ namespace Cyrivia.ViewModels
 
             await _fanService.SetOscillationState(
                 Device.DeviceId, Device.Oscillation == OnOff.On ? OnOff.Off : OnOff.On,
-                rotateToMiddle: oRotateToMiddle == true);
+                setToMiddle: oRotateToMiddle == true);
         }
     }
 }

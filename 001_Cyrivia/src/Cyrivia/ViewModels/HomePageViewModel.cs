@@ -154,6 +154,7 @@ namespace Cyrivia.ViewModels
                     Resources.LblInfo,
                     String.Format(Resources.MessageErrorSensor, Resources.LblSensorA),
                     Resources.OKBtn);
+                return;
             }
 
             if (CurrDevice.Device.TempSensorB.Rssi == 0)

@@ -87,7 +87,10 @@ namespace Cyrivia.ViewModels
 
         private void ExecuteSelectDevice()
         {
-            _navigationService.NavigateWithDeviceIdNameAsync($"/{NavServiceKeys.PairingSaveDevice}", DeviceId, Name);
+            if (IsCancelable)
+                _navigationService.NavigateAsync(NavServiceKeys.PairingSaveDevice, new NavigationParameters("cancelable=true").WithDeviceIdAndName(DeviceId, Name));
+            else
+                _navigationService.NavigateWithDeviceIdNameAsync($"/{NavServiceKeys.PairingSaveDevice}", DeviceId, Name);
         }
     }
 }

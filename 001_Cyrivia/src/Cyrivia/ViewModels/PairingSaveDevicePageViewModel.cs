@@ -79,10 +79,7 @@ namespace Cyrivia.ViewModels
 
                 if (pairingAndNameSavedSuccessfully)
                 {
-                    if (IsCancelable)
-                        await _navigationService.GoBackAsync();
-                    else
-                        await _navigationService.NavigateWithDeviceIdAsync(NavServiceKeys.Home, _deviceId);
+                    await _navigationService.NavigateWithDeviceIdAsync(NavServiceKeys.Home, _deviceId);
                 }
                 else
                 {

@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using Cyrivia.HomeActiveModes.Views;
 using Cyrivia.Models;
-using Cyrivia.Services.WileDevice;
 using Cyrivia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -80,7 +79,7 @@ namespace Cyrivia.Views
                         AddOrRemoveActiveModeView<PowerOffTimerView>((DeviceMode) mode);
                         break;
                     case DeviceMode.TemperatureDifferential:
-                        AddOrRemoveActiveModeView<TempDiffView>((DeviceMode) mode);
+                        AddOrRemoveActiveModeView<HomeActiveModes.Views.TempDiffView>((DeviceMode) mode);
                         break;
                     case DeviceMode.Thermostat:
                         AddOrRemoveActiveModeView<TempThresholdView>((DeviceMode) mode);

@@ -72,7 +72,7 @@ namespace Cyrivia.Services
             if (Preferences.ContainsKey("fanDevicesKey"))
             {
                 var devicesstring = Preferences.Get("fanDevicesKey", null);
-                if (!string.IsNullOrEmpty("fanDevicesKey"))
+                if (!string.IsNullOrEmpty(devicesstring))
                 {
                     _fanDevices = JsonConvert.DeserializeObject<List<FanDevice>>(devicesstring);
                 }
@@ -173,7 +173,7 @@ namespace Cyrivia.Services
                             {
                                 if (_pairGattDevice != null && _pairGattDevice == gatt)
                                 {
-                                    var newDevice = new FanDevice(address, name, OnOff.Off, OnOff.Off, OscillationSpeed.High, 0, 30, FanDeviceSpeed.Low, new List<TemperatureSensor>(), null, null, new List<AutomaticMode>(), TempMode.Farenheight, 1, DateTime.Now)
+                                    var newDevice = new FanDevice(address, name, OnOff.Off, OnOff.Off, OscillationSpeed.High, 0, 30, FanDeviceSpeed.Low, new List<TemperatureSensor>(), null, null, new List<AutomaticMode>(), TempMode.Fahrenheit, 1, DateTime.Now)
                                     {
                                         NativeObject = _pairGattDevice
                                     };
@@ -585,16 +585,16 @@ namespace Cyrivia.Services
             var newStatus = (byte[])device.Status.Clone();
             switch (mode)
             {
-                case DeviceMode.Timer:
+                case DeviceMode.ScheduledStart:
                     newStatus[15] = 0;
                     newStatus[16] = 0;
                     break;
-                case DeviceMode.Scheduler:
+                case DeviceMode.ScheduledStop:
                     newStatus[17] = 0;
                     newStatus[18] = 0;
                     break;
-                case DeviceMode.Temperature:
-                case DeviceMode.Humidity:
+                case DeviceMode.TemperatureDifferential:
+                case DeviceMode.Thermostat:
                     newStatus[0] = 0;
                     newStatus[12] = 0;
                     newStatus[13] = 19; // temperature humidity default
@@ -711,20 +711,20 @@ namespace Cyrivia.Services
             if (device == null)
                 return false;
 
-            if (mode.Mode == DeviceMode.Temperature)
+            if (mode.Mode == DeviceMode.TemperatureDifferential)
             {
-                await ClearAutomaticMode(deviceId, DeviceMode.Humidity);
+                await ClearAutomaticMode(deviceId, DeviceMode.Thermostat);
             }
-            else if (mode.Mode == DeviceMode.Humidity)
+            else if (mode.Mode == DeviceMode.Thermostat)
             {
-                await ClearAutomaticMode(deviceId, DeviceMode.Temperature);
+                await ClearAutomaticMode(deviceId, DeviceMode.TemperatureDifferential);
             }
 
             var newStatus = (byte[])device.Status.Clone();
 
             switch (mode.Mode)
             {
-                case DeviceMode.Timer:
+                case DeviceMode.ScheduledStart:
                     var targetValue = new DateTime((long)mode.TargetValue);
                     var targetHour = targetValue.Hour;
                     var targetMinute = targetValue.Minute;
@@ -769,7 +769,7 @@ namespace Cyrivia.Services
                     newStatus[16] = ((byte)((targetMinutes & 0xFF00) >> 8));
                     break;
 
-                case DeviceMode.Scheduler:
+                case DeviceMode.ScheduledStop:
                     var targetSchedule = TimeSpan.FromTicks((long)mode.TargetValue);
                     var deviceMinutes = (int)targetSchedule.TotalMinutes;
                     newStatus[17] = ((byte)deviceMinutes);
@@ -777,13 +777,13 @@ namespace Cyrivia.Services
 
                     break;
 
-                case DeviceMode.Temperature:
+                case DeviceMode.TemperatureDifferential:
                     newStatus[0] = 1;
                     newStatus[12] = 2;
                     newStatus[13] = (byte)device.TargetDelta;
                     break;
 
-                case DeviceMode.Humidity:
+                case DeviceMode.Thermostat:
                     newStatus[0] = 1;
                     newStatus[12] = 1;
                     newStatus[13] = (byte)mode.TargetValue;
@@ -791,9 +791,9 @@ namespace Cyrivia.Services
             }
 
             // Turn fan on if scheduling
-            if (mode.Mode == DeviceMode.Scheduler)
+            if (mode.Mode == DeviceMode.ScheduledStop)
             {
-                var extent = device.ActiveModes.Where(d => d.Mode == DeviceMode.Timer).FirstOrDefault();
+                var extent = device.ActiveModes.Where(d => d.Mode == DeviceMode.ScheduledStart).FirstOrDefault();
                 if (extent == null)
                 {
                     if (device.Power == OnOff.Off)
@@ -813,12 +813,13 @@ namespace Cyrivia.Services
             if (existingMode != null)
             {
                 existingMode.TargetValue = mode.TargetValue;
-                existingMode.CurrentValue = DateTime.Now.Ticks;
+                existingMode.CurrentValue = mode.Mode == DeviceMode.ScheduledStop ? DateTime.Now.Ticks : mode.CurrentValue;
                 existingMode.IsActive = mode.IsActive;
             }
             else
             {
-                mode.CurrentValue = DateTime.Now.Ticks;
+                if (mode.Mode == DeviceMode.ScheduledStop)
+                    mode.CurrentValue = DateTime.Now.Ticks;
                 device.ActiveModes.Add(mode);
             }
             RaiseDeviceChanged(device, new List<string> { "ActiveModes" });
@@ -1061,7 +1062,7 @@ namespace Cyrivia.Services
 
         public async Task<bool> VerifyUpdateFirmware(FanDevice fan)
         {
-            if (fan.FirmwareRevision == "v0.16")
+            if (fan.FirmwareRevision == FanDevice.FirmwarePackage)
                 return true;
 
             var device = fan.NativeObject as BluetoothGatt;
@@ -1076,7 +1077,7 @@ namespace Cyrivia.Services
 
             _isUploading = true;
             bool retValue = false;
-            var shouldUpdate = await _dialogService.DisplayAlertAsync(Properties.Resources.FirmwareUpdateTitle, string.Format(Properties.Resources.FirmwareUpdateDetails, device.Device.Name, "v0.16"), Properties.Resources.FirmwareUpdateButton, Properties.Resources.CancelBtn);
+            var shouldUpdate = await _dialogService.DisplayAlertAsync(Properties.Resources.FirmwareUpdateTitle, string.Format(Properties.Resources.FirmwareUpdateDetails, device.Device.Name, FanDevice.FirmwarePackage), Properties.Resources.FirmwareUpdateButton, Properties.Resources.CancelBtn);
             if (shouldUpdate)
             {
                 using (var progressDialog = UserDialogs.Instance.Loading(Properties.Resources.ProgressRestartDFU))

@@ -19,7 +19,8 @@ namespace Cyrivia.Droid.Controls
                 if (value != _dateTime)
                 {
                     _dateTime = value;
-                    DateTime = _dateTime;
+                    Hour = value.Hour;
+                    Minute = value.Minute;
                 }
             }
         }

@@ -6,6 +6,7 @@ using Cyrivia.Droid.Effects;
 using Cyrivia.Effects;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(NativeViewBackgroundEffect), "ViewBackgroundBrushEffect")]
 namespace Cyrivia.Droid.Effects
 {
     class NativeViewBackgroundEffect : PlatformEffect

@@ -126,6 +126,7 @@ namespace Cyrivia.Droid.Services
 
         public async Task UploadFirmware()
         {
+            DFUStartTime = DateTime.Now;
             _executed = new TaskCompletionSource<bool>();
             Device.RequestMtu(256);
 
@@ -311,7 +312,7 @@ namespace Cyrivia.Droid.Services
                 var checksum = await ReadChecksum();
 
                 info.offset = checksum.offset;
-                info.CRC32 = checksum.offset;
+                info.CRC32 = checksum.CRC32;
                 var calculatedCRC = crc.Value;
                 var remoteCRC = (uint)checksum.CRC32;
 

@@ -33,7 +33,7 @@ namespace Cyrivia.Droid.Effects
             }
         }
 
-        void Control_LongClick(object sender, View.LongClickEventArgs e)
+        void Control_LongClick(object sender, global::Android.Views.View.LongClickEventArgs e)
         {
             var effect = Element.Effects.OfType<LongPressedEffect>().First();
             effect.ExecuteCommand(Element);

@@ -3,7 +3,7 @@ using Cyrivia.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Entry), typeof(CustomEntryRenderer))]
+[assembly: ExportRenderer(typeof(Cyrivia.Controls.CustomEntry), typeof(CustomEntryRenderer))]
 
 namespace Cyrivia.Droid.Renderers
 {

@@ -11,7 +11,7 @@ namespace Cyrivia.Controls
         public static BindableProperty HeaderProperty =
             BindableProperty.Create(nameof(Header), typeof(string), typeof(NavBarDropDown), default);
 
-        public static BindableProperty IsExpanedProperty =
+        public static BindableProperty IsExpandedProperty =
             BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(NavBarDropDown), default(bool), propertyChanged: (b, o, n) => 
                 ((NavBarDropDown)b).OnIsExpandedPropertyChanged());
 
@@ -30,8 +30,8 @@ namespace Cyrivia.Controls
 
         public bool IsExpanded
         {
-            get => (bool)GetValue(IsExpanedProperty);
-            set => SetValue(IsExpanedProperty, value);
+            get => (bool)GetValue(IsExpandedProperty);
+            set => SetValue(IsExpandedProperty, value);
         }
 
         public DataTemplate ContentTemplate

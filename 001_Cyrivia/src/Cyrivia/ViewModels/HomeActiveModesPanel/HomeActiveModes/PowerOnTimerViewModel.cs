@@ -39,7 +39,7 @@ namespace Cyrivia.HomeActiveModes.ViewModels
                 return;
             }
 
-            ScheduledSpeed = (double)mode.Speed;
+            ScheduledSpeed = mode.Speed.Value;
             RaisePropertyChanged(nameof(ScheduledSpeed));
             ScheduledTime = mode.Time;
             RaisePropertyChanged(nameof(ScheduledTime));

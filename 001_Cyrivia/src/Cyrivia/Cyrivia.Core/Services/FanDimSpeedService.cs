@@ -1,0 +1,7 @@
+namespace Cyrivia.Services
+{
+    internal static class FanDimSpeedService
+    {
+        public const string DevicesKey = "fanDevicesKey";
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Cyrivia.Controls
+{
+    public class CyriviaSlider : View
+    {
+    }
+}

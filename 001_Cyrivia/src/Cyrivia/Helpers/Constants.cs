@@ -1,0 +1,7 @@
+namespace Cyrivia.Helpers
+{
+    public static class Constants
+    {
+        public const string EffectNamespace = "Effects";
+    }
+}

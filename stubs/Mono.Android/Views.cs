@@ -1,0 +1,113 @@
+// Stand-in for Mono.Android (Android.Views): no measuring, layout, drawing or input dispatch; LayoutInflater builds view trees from the layout XML files.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.Util;
+
+namespace Android.Views {
+    public class View : Java.Lang.Object {
+        public View(Context context) { Context = context; }
+        public View(Context context, IAttributeSet attrs) : this(context) { }
+
+        public Context Context { get; }
+        public bool LongClickable { get; set; }
+        public int Right { get; internal set; }
+        public bool IsFocused { get; private set; }
+        internal Drawable Background { get; private set; }
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public event EventHandler<LongClickEventArgs> LongClick;
+        public event EventHandler<TouchEventArgs> Touch;
+        public event EventHandler<FocusChangeEventArgs> FocusChange;
+
+        public void SetBackground(Drawable background) => Background = background;
+
+        internal bool PerformLongClick() {
+            var e = new LongClickEventArgs(true);
+            LongClick?.Invoke(this, e);
+            return LongClick != null && e.Handled;
+        }
+        internal bool DispatchTouch(MotionEvent ev) {
+            var e = new TouchEventArgs(true, ev);
+            Touch?.Invoke(this, e);
+            return Touch != null && e.Handled;
+        }
+        internal void SetFocused(bool focused) {
+            if (IsFocused == focused) return;
+            IsFocused = focused;
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(true, focused));
+        }
+
+        public class LongClickEventArgs : EventArgs {
+            public LongClickEventArgs(bool handled) { Handled = handled; }
+            public bool Handled { get; set; }
+        }
+        public class TouchEventArgs : EventArgs {
+            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
+            public bool Handled { get; set; }
+            public MotionEvent Event { get; }
+        }
+        public class FocusChangeEventArgs : EventArgs {
+            public FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; }
+            public bool Handled { get; set; }
+            public bool HasFocus { get; }
+        }
+    }
+
+    public class ViewGroup : View {
+        internal readonly List<View> Children = new List<View>();
+        public ViewGroup(Context context) : base(context) { }
+        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public void AddView(View child) => Children.Add(child);
+
+        public class LayoutParams : Java.Lang.Object {
+            public const int MatchParent = -1;
+            public const int WrapContent = -2;
+            public LayoutParams(int width, int height) { Width = width; Height = height; }
+            internal int Width { get; }
+            internal int Height { get; }
+        }
+    }
+
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+
+    public sealed class MotionEvent : Java.Lang.Object {
+        internal MotionEvent(MotionEventActions action, float rawX) { Action = action; RawX = rawX; }
+        public MotionEventActions Action { get; }
+        public float RawX { get; }
+    }
+
+    public class LayoutInflater : Java.Lang.Object {
+        readonly Context context;
+        internal LayoutInflater(Context context) { this.context = context; }
+
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot) {
+            var name = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+                .Where(t => t.Name == "Layout" && t.DeclaringType?.Name == "Resource")
+                .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static))
+                .First(f => f.FieldType == typeof(int) && (int)(f.IsLiteral ? f.GetRawConstantValue() : f.GetValue(null)) == resource).Name;
+            var xml = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".xml"));
+            var view = Create(xml.Root);
+            if (root != null && attachToRoot) { root.AddView(view); return root; }
+            return view;
+        }
+
+        View Create(XElement e) {
+            var typeName = e.Name.LocalName.Contains('.') ? e.Name.LocalName : "Android.Widget." + e.Name.LocalName;
+            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
+                ?? throw new InvalidOperationException("Binary XML: error inflating class " + e.Name.LocalName);
+            var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+            var view = (View)(withAttrs != null ? withAttrs.Invoke(new object[] { context, null })
+                : type.GetConstructor(new[] { typeof(Context) }).Invoke(new object[] { context }));
+            if (view is ViewGroup group) foreach (var child in e.Elements()) group.AddView(Create(child));
+            return view;
+        }
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for Xamarin.Forms: value types (Color, Thickness, LayoutOptions, GridLength, Rectangle, Point), image sources and attributes; no HSL colors, Size or Uri/stream images.
+using System;
+using System.Globalization;
+
+namespace Xamarin.Forms
+{
+    public struct Color
+    {
+        readonly bool _isDefault;
+
+        public Color(double r, double g, double b, double a)
+        {
+            R = Clamp(r);
+            G = Clamp(g);
+            B = Clamp(b);
+            A = Clamp(a);
+            _isDefault = false;
+        }
+
+        public Color(double r, double g, double b) : this(r, g, b, 1) { }
+        public Color(double value) : this(value, value, value, 1) { }
+
+        public double R { get; }
+        public double G { get; }
+        public double B { get; }
+        public double A { get; }
+        public bool IsDefault => _isDefault;
+
+        public static Color Default => new Color(-1, -1, -1, -1, true);
+        public static readonly Color Transparent = FromRgba(255, 255, 255, 0);
+        public static readonly Color White = FromRgb(255, 255, 255);
+        public static readonly Color Black = FromRgb(0, 0, 0);
+        public static readonly Color Red = FromRgb(255, 0, 0);
+        public static readonly Color Green = FromRgb(0, 128, 0);
+        public static readonly Color Blue = FromRgb(0, 0, 255);
+        public static readonly Color Gray = FromRgb(128, 128, 128);
+        public static readonly Color DarkGray = FromRgb(169, 169, 169);
+        public static readonly Color LightGray = FromRgb(211, 211, 211);
+
+        Color(double r, double g, double b, double a, bool isDefault) { R = r; G = g; B = b; A = a; _isDefault = isDefault; }
+
+        public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
+        public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
+        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
+
+        // "#RGB", "#ARGB", "#RRGGBB" or "#AARRGGBB"; anything else gives Default.
+        public static Color FromHex(string hex)
+        {
+            hex = hex?.Trim().TrimStart('#') ?? "";
+            if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var v)) return Default;
+            int N(int shift, int bits) => bits == 4 ? (int)(v >> shift & 0xF) * 17 : (int)(v >> shift & 0xFF);
+            switch (hex.Length)
+            {
+                case 3: return FromRgba(N(8, 4), N(4, 4), N(0, 4), 255);
+                case 4: return FromRgba(N(8, 4), N(4, 4), N(0, 4), N(12, 4));
+                case 6: return FromRgba(N(16, 8), N(8, 8), N(0, 8), 255);
+                case 8: return FromRgba(N(16, 8), N(8, 8), N(0, 8), N(24, 8));
+                default: return Default;
+            }
+        }
+
+        static double Clamp(double v) => Math.Max(0, Math.Min(1, v));
+
+        public static bool operator ==(Color a, Color b) => a.Equals(b);
+        public static bool operator !=(Color a, Color b) => !a.Equals(b);
+        public override bool Equals(object obj) => obj is Color c && c.R == R && c.G == G && c.B == B && c.A == A && c._isDefault == _isDefault;
+        public override int GetHashCode() => HashCode.Combine(R, G, B, A, _isDefault);
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "[Color: A={0}, R={1}, G={2}, B={3}]", A, R, G, B);
+    }
+
+    public struct Thickness
+    {
+        public Thickness(double uniformSize) : this(uniformSize, uniformSize, uniformSize, uniformSize) { }
+        public Thickness(double horizontalSize, double verticalSize) : this(horizontalSize, verticalSize, horizontalSize, verticalSize) { }
+        public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Right { get; set; }
+        public double Bottom { get; set; }
+
+        public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
+        public override string ToString() => $"{Left}, {Top}, {Right}, {Bottom}";
+    }
+
+    public enum LayoutAlignment { Start, Center, End, Fill }
+
+    public struct LayoutOptions
+    {
+        public LayoutOptions(LayoutAlignment alignment, bool expands) { Alignment = alignment; Expands = expands; }
+
+        public LayoutAlignment Alignment { get; set; }
+        public bool Expands { get; set; }
+
+        public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
+        public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
+        public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
+        public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
+        public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
+        public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
+        public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
+        public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
+    }
+
+    public struct GridLength
+    {
+        public GridLength(double value) : this(value, GridUnitType.Absolute) { }
+        public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
+
+        public double Value { get; }
+        public GridUnitType GridUnitType { get; }
+        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
+        public bool IsAuto => GridUnitType == GridUnitType.Auto;
+        public bool IsStar => GridUnitType == GridUnitType.Star;
+
+        public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
+        public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
+
+        public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
+    }
+
+    public struct Point
+    {
+        public Point(double x, double y) { X = x; Y = y; }
+
+        public double X { get; set; }
+        public double Y { get; set; }
+    }
+
+    public struct Rectangle
+    {
+        public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
+
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+
+    public abstract class ImageSource
+    {
+        public static ImageSource FromFile(string file) => new FileImageSource { File = file };
+
+        public static implicit operator ImageSource(string source) => source == null ? null : FromFile(source);
+    }
+
+    public sealed class FileImageSource : ImageSource
+    {
+        public string File { get; set; }
+
+        public static implicit operator FileImageSource(string file) => (FileImageSource)FromFile(file);
+        public override string ToString() => File;
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ContentPropertyAttribute : Attribute
+    {
+        public ContentPropertyAttribute(string name) { Name = name; }
+        public string Name { get; }
+    }
+}
