@@ -125,7 +125,7 @@ namespace Prism.Navigation
             var target = PageUtilities.GetOnNavigatedToTargetFromChild(previous >= 0 ? stack[previous] : modal ? App.MainPage : null);
             var popped = modal ? await App.MainPage.Navigation.PopModalAsync() : await navParent.PopAsync();
             if (popped == null) throw new InvalidOperationException("Nothing to go back to from " + page.GetType().Name);
-            PageUtilities.OnNavigatedFrom(page, args);
+            PageUtilities.OnNavigatedFrom(PageUtilities.GetOnNavigatedToTargetFromChild(popped), args);
             PageUtilities.OnNavigatedTo(target, args);
             PageUtilities.DestroyPage(popped);
         });

@@ -1,6 +1,5 @@
 // Stand-in for Prism.Forms (Prism, Prism.Ioc): no modules, no dependency-service hookup, no IApplicationProvider/IDeviceService registrations.
 using System;
-using System.Threading.Tasks;
 using Prism.AppModel;
 using Prism.Common;
 using Prism.Events;

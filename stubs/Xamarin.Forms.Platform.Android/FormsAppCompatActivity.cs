@@ -77,12 +77,17 @@ namespace Xamarin.Forms.Platform.Android {
         internal static global::Android.Content.Context Context;
 
         internal static void Setup(Activity activity) {
+            if (Context != activity) {
+                // A new start (e.g. the next test in the same process): nothing of the last one stays on the screen.
+                TextScreen.Clear();
+                NativeTree.Clear();
+                DialogQueue.Open.Clear();
+                foreach (var dialog in Acr.UserDialogs.OpenDialogs.Current) dialog.Dispose();
+            }
             Context = activity;
             Device.Invoker = global::Android.OS.MainLoop.Post;
             Device.TickInvoker = global::Android.OS.MainLoop.PostTick;
             Device.UriOpener = uri => TextScreen.Log("[open] " + uri);
-            TextScreen.Capture();
-            NativeTree.Clear();
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Append(activity.GetType().Assembly).Distinct())
                 Register(assembly);
         }

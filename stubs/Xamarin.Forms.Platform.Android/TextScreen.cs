@@ -22,12 +22,14 @@ namespace Xamarin.Forms.Platform.Android {
         public static string Execute(string command) {
             command = command.Trim();
             if (command == "quit") return "";
-            Guard(() => Run(command));
+            var wait = TimeSpan.Zero;
+            Guard(() => wait = Run(command));
+            Pump(wait);
             return Render();
         }
 
+        // The screen as it is now (the host shows it right after the start).
         public static string Render() {
-            Pump(TimeSpan.Zero);
             NativeTree.Pass();
             return Screen();
         }
@@ -47,7 +49,8 @@ namespace Xamarin.Forms.Platform.Android {
         }
 
         // What the app and the other stand-ins write to the console shows under the next screen.
-        internal static void Capture() {
+        internal static void Clear() {
+            lock (lines) lines.Clear();
             if (captured) return;
             captured = true;
             Console.SetOut(new LineWriter());
@@ -75,12 +78,17 @@ namespace Xamarin.Forms.Platform.Android {
             }
         }
 
-        static void Run(string command) {
+        // Runs one command; returns how long to let the app run before it goes idle.
+        static TimeSpan Run(string command) {
             var (verb, rest) = Split(command);
             var activity = Host.Activity;
             var instrumentation = new Instrumentation();
+            var alert = DialogQueue.Open.LastOrDefault();
             switch (verb.ToLowerInvariant()) {
                 case "": break;
+                case "tap" or "hold" or "type" or "set" or "swipe" when alert != null:
+                    Log("an alert is open: 'answer' it or go 'back'");
+                    break;
                 case "tap": Touch(Find(Unquote(rest))); break;
                 case "hold": Hold(Find(Unquote(rest))); break;
                 case "type": {
@@ -100,6 +108,7 @@ namespace Xamarin.Forms.Platform.Android {
                     break;
                 }
                 case "answer": Answer(Unquote(rest)); break;
+                case "back" when alert != null: alert.Answer(alert.Buttons.Last()); break;
                 case "back": activity.OnBackPressed(); break;
                 case "sleep":
                     instrumentation.CallActivityOnPause(activity);
@@ -111,9 +120,10 @@ namespace Xamarin.Forms.Platform.Android {
                     instrumentation.CallActivityOnResume(activity);
                     break;
                 case "bt" when rest == "on" || rest == "off": SimulatedAir.SetRadio(rest == "on"); break;
-                case "wait": Pump(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture))); break;
+                case "wait": return TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture));
                 default: Log($"unknown command '{command}'"); break;
             }
+            return TimeSpan.Zero;
         }
 
         static (string first, string rest) Split(string text) {
@@ -173,7 +183,7 @@ namespace Xamarin.Forms.Platform.Android {
                 case Label _ when string.IsNullOrEmpty(text) && name == null: return null;
                 case Image _ when ImageOf(element) == null && name == null: return null;
                 case Label _: case Button _: shown = $"\"{text}\""; break;
-                case Entry entry: shown = string.IsNullOrEmpty(entry.Text) ? $"({entry.Placeholder})" : $"\"{entry.Text}\""; break;
+                case Entry entry: shown = string.IsNullOrEmpty(entry.Text) ? $"({text})" : $"\"{text}\""; break;
                 case Image _: case ImageButton _: shown = ImageOf(element); break;
                 default:
                     shown = StateOf(element);
@@ -184,13 +194,13 @@ namespace Xamarin.Forms.Platform.Android {
             return element.GetType().Name + " " + shown + (state == null ? "" : " " + state) + (name == null ? "" : $" [{name}]");
         }
 
-        static string TextOf(Element element) => element switch {
+        static string TextOf(Element element) => (element switch {
             Label label when label.FormattedText != null => string.Concat(label.FormattedText.Spans.Select(s => s.Text)),
             Label label => label.Text,
             Button button => button.Text,
             Entry entry => string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text,
             _ => null
-        };
+        })?.Replace("\r", "").Replace('\n', ' ');
 
         static string ImageOf(Element element) => ((element as Image)?.Source ?? (element as ImageButton)?.Source) is FileImageSource f ? f.File : null;
 
@@ -219,7 +229,8 @@ namespace Xamarin.Forms.Platform.Android {
             var visible = Visible(TopPage() ?? (Element)Application.Current, 0).Select(v => v.element).ToList();
             bool Match(string s, StringComparison c) => s != null && s.Equals(key, c);
             var found = new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase }
-                .Select(c => visible.FirstOrDefault(e => Match(NameOf(e), c) || Match(TextOf(e), c) || Match(ImageOf(e), c))).FirstOrDefault(e => e != null)
+                .Select(c => visible.FirstOrDefault(e => Match(NameOf(e), c) || Match(TextOf(e), c) || Match(ImageOf(e), c)
+                    || (e as Label)?.FormattedText?.Spans.Any(s => Match(s.Text, c)) == true)).FirstOrDefault(e => e != null)
                 ?? visible.FirstOrDefault(e => Match(e.GetType().Name, StringComparison.OrdinalIgnoreCase));
             if (found == null) Log($"no element '{key}'");
             return found;
@@ -268,10 +279,14 @@ namespace Xamarin.Forms.Platform.Android {
             var element = Find(name);
             if (element == null) return;
             var control = NativeTree.Get(element)?.Control;
+            // A number picker scrolls to the row showing that value; a value no row shows is set on the Forms element.
             if (control is NumberPicker picker && property.Equals("Value", StringComparison.OrdinalIgnoreCase)) {
                 var row = picker.DisplayedValues?.ToList().FindIndex(v => v.TrimEnd('°') == value.TrimEnd('°')) ?? -1;
-                picker.Scroll(row >= 0 ? picker.MinValue + row : int.Parse(value, CultureInfo.InvariantCulture));
-                return;
+                if (row >= 0) {
+                    picker.Scroll(picker.MinValue + row);
+                    return;
+                }
+                control = null;
             }
             const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase;
             object target = control;

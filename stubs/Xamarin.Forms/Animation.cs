@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Forms: animations as callbacks over real time, one frame per rate through Device.TickInvoker; no ticker sharing or power-save checks; LayoutTo only sets bounds.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -24,17 +23,12 @@ namespace Xamarin.Forms
         public double Ease(double v) => _easingFunc(v);
 
         public static readonly Easing Linear = new Easing(x => x);
-        public static readonly Easing SinIn = new Easing(x => 1 - Math.Cos(x * Math.PI / 2));
-        public static readonly Easing SinOut = new Easing(x => Math.Sin(x * Math.PI / 2));
-        public static readonly Easing SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2 + .5);
-        public static readonly Easing CubicIn = new Easing(x => x * x * x);
-        public static readonly Easing CubicOut = new Easing(x => Math.Pow(x - 1, 3) + 1);
         public static readonly Easing CubicInOut = new Easing(x => x < .5 ? 4 * x * x * x : Math.Pow(2 * x - 2, 3) / 2 + 1);
 
         public static implicit operator Easing(Func<double, double> func) => new Easing(func);
     }
 
-    public class Animation : IEnumerable
+    public class Animation
     {
         sealed class Child { public double Begin, Finish; public Animation Animation; public bool Done; }
 
@@ -59,8 +53,6 @@ namespace Xamarin.Forms
 
         public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
             => AnimationExtensions.Start(owner, name, this, rate, length, easing, finished, repeat);
-
-        public IEnumerator GetEnumerator() => _children.Select(c => c.Animation).GetEnumerator();
 
         // x: overall progress 0..1; children run over their [begin, finish] share of it.
         internal void Step(double x)

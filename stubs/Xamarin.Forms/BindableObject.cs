@@ -104,14 +104,6 @@ namespace Xamarin.Forms
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding) => SetBindingAt(targetProperty, LocalLayer, null, binding);
 
-        public void RemoveBinding(BindableProperty property)
-        {
-            var e = Find(property, LocalLayer, null);
-            if (e?.Expr == null) return;
-            e.Expr.Detach();
-            e.Expr = null;
-        }
-
         internal void SetClrBinding(PropertyInfo property, BindingBase binding)
         {
             _clrBindings = _clrBindings ?? new List<BindingExpression>();

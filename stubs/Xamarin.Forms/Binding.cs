@@ -24,7 +24,6 @@ namespace Xamarin.Forms
         public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
         public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
 
         internal abstract string PathText { get; }
         internal abstract IValueConverter Conv { get; }
@@ -42,7 +41,6 @@ namespace Xamarin.Forms
 
     public sealed class Binding : BindingBase
     {
-        public const string SelfPath = ".";
         public static readonly object DoNothing = new object();
 
         public Binding() { }
@@ -70,17 +68,6 @@ namespace Xamarin.Forms
 
     public sealed class TemplateBinding : BindingBase
     {
-        public TemplateBinding() { }
-
-        public TemplateBinding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, object converterParameter = null, string stringFormat = null)
-        {
-            Path = path;
-            Mode = mode;
-            Converter = converter;
-            ConverterParameter = converterParameter;
-            StringFormat = stringFormat;
-        }
-
         public string Path { get; set; }
         public IValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
@@ -170,7 +157,6 @@ namespace Xamarin.Forms
                 return;
             }
             value = ok ? Binding.Convert(value, TargetType) : Binding.FallbackValue ?? Property?.GetDefault(_target);
-            if (value == null && ok) value = Binding.TargetNullValue;
             if (value == Xamarin.Forms.Binding.DoNothing) return;
             try { value = Values.ConvertTo(value, TargetType); }
             catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is ArgumentException || ex is OverflowException) { return; }

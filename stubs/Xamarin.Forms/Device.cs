@@ -10,7 +10,6 @@ namespace Xamarin.Forms
     {
         public const string iOS = "iOS";
         public const string Android = "Android";
-        public const string UWP = "UWP";
 
         internal static Action<Action> Invoker, TickInvoker;
         internal static Action<Uri> UriOpener;

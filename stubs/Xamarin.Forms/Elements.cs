@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Forms: the element tree (Element, VisualElement, View), name scopes and resource dictionaries; no layout, measuring, focus or visual states.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -171,7 +170,7 @@ namespace Xamarin.Forms
         public static T FindByName<T>(this Element element, string name) => (T)element.FindByName(name);
     }
 
-    public class ResourceDictionary : IEnumerable<KeyValuePair<string, object>>
+    public class ResourceDictionary
     {
         readonly Dictionary<string, object> _items = new Dictionary<string, object>();
 
@@ -183,10 +182,6 @@ namespace Xamarin.Forms
             set { _items[index] = value; Changed?.Invoke(); }
         }
 
-        public int Count => _items.Count;
-        public ICollection<string> Keys => _items.Keys;
-        public ICollection<object> Values => _items.Values;
-
         public void Add(string key, object value)
         {
             _items.Add(key, value);
@@ -194,24 +189,7 @@ namespace Xamarin.Forms
         }
 
         public void Add(Style implicitStyle) => Add(implicitStyle.TargetType.FullName, implicitStyle);
-        public bool ContainsKey(string key) => _items.ContainsKey(key);
         public bool TryGetValue(string key, out object value) => _items.TryGetValue(key, out value);
-
-        public bool Remove(string key)
-        {
-            var removed = _items.Remove(key);
-            Changed?.Invoke();
-            return removed;
-        }
-
-        public void Clear()
-        {
-            _items.Clear();
-            Changed?.Invoke();
-        }
-
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     internal interface ICommandSource
@@ -230,11 +208,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true,
             coerceValue: (b, v) => (bool)v && (!(b is ICommandSource c) || c.Command == null || c.Command.CanExecute(c.CommandParameter)));
-        public static readonly BindableProperty TranslationXProperty = BindableProperty.Create(nameof(TranslationX), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
-        public static readonly BindableProperty AnchorXProperty = BindableProperty.Create(nameof(AnchorX), typeof(double), typeof(VisualElement), .5d);
         public static readonly BindableProperty AnchorYProperty = BindableProperty.Create(nameof(AnchorY), typeof(double), typeof(VisualElement), .5d);
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement), null,
             propertyChanged: (b, o, n) => { ((Style)o)?.Unapply(b, StyleLayer); ((Style)n)?.Apply(b, StyleLayer); });
@@ -256,11 +232,9 @@ namespace Xamarin.Forms
         public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
         public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
-        public double TranslationX { get => (double)GetValue(TranslationXProperty); set => SetValue(TranslationXProperty, value); }
         public double TranslationY { get => (double)GetValue(TranslationYProperty); set => SetValue(TranslationYProperty, value); }
         public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
         public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
-        public double AnchorX { get => (double)GetValue(AnchorXProperty); set => SetValue(AnchorXProperty, value); }
         public double AnchorY { get => (double)GetValue(AnchorYProperty); set => SetValue(AnchorYProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
         public double Width => (double)GetValue(WidthProperty);

@@ -128,8 +128,6 @@ namespace Xamarin.Forms
         INavigation _navigation;
         internal bool Appeared;
 
-        public event EventHandler Appearing, Disappearing;
-
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public INavigation Navigation => _navigation = _navigation ?? new PageNavigation(this);
 
@@ -151,7 +149,6 @@ namespace Xamarin.Forms
             if (Appeared) return;
             Appeared = true;
             OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
         }
 
         internal virtual void SendDisappearing()
@@ -159,7 +156,6 @@ namespace Xamarin.Forms
             if (!Appeared) return;
             Appeared = false;
             OnDisappearing();
-            Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
         public Task DisplayAlert(string title, string message, string cancel) =>

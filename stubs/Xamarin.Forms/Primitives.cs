@@ -18,7 +18,6 @@ namespace Xamarin.Forms
         }
 
         public Color(double r, double g, double b) : this(r, g, b, 1) { }
-        public Color(double value) : this(value, value, value, 1) { }
 
         public double R { get; }
         public double G { get; }
@@ -31,17 +30,13 @@ namespace Xamarin.Forms
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color LightGray = FromRgb(211, 211, 211);
 
         Color(double r, double g, double b, double a, bool isDefault) { R = r; G = g; B = b; A = a; _isDefault = isDefault; }
 
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
-        public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
+        internal static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
 
         // "#RGB", "#ARGB", "#RRGGBB" or "#AARRGGBB"; anything else gives Default.
         public static Color FromHex(string hex)
@@ -81,7 +76,6 @@ namespace Xamarin.Forms
         public double Bottom { get; set; }
 
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
-        public override string ToString() => $"{Left}, {Top}, {Right}, {Bottom}";
     }
 
     public enum LayoutAlignment { Start, Center, End, Fill }
@@ -110,9 +104,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
         public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
@@ -149,7 +140,6 @@ namespace Xamarin.Forms
     {
         public string File { get; set; }
 
-        public static implicit operator FileImageSource(string file) => (FileImageSource)FromFile(file);
         public override string ToString() => File;
     }
 

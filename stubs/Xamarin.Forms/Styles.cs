@@ -171,18 +171,9 @@ namespace Xamarin.Forms
         }
     }
 
-    public class DataTemplate : ElementTemplate
-    {
-        public DataTemplate() { }
-        public DataTemplate(Func<object> loadTemplate) { LoadTemplate = loadTemplate; }
-        public DataTemplate(Type type) { LoadTemplate = () => Activator.CreateInstance(type); }
-    }
+    public class DataTemplate : ElementTemplate { }
 
-    public class ControlTemplate : ElementTemplate
-    {
-        public ControlTemplate() { }
-        public ControlTemplate(Type type) { LoadTemplate = () => Activator.CreateInstance(type); }
-    }
+    public class ControlTemplate : ElementTemplate { }
 
     public abstract class DataTemplateSelector : DataTemplate
     {

@@ -180,10 +180,10 @@ namespace Cyrivia.Services
 
                                     _pairDevice = null;
                                     _pairGattDevice = null;
+                                    _fanDevices.Add(newDevice);
                                     var result = await SetupDeviceConnection(gatt);
                                     if (result)
                                     {
-                                        _fanDevices.Add(newDevice);
                                         Preferences.Set("fanDevicesKey", JsonConvert.SerializeObject(_fanDevices));
                                         await SetConnectionState(newDevice, ConnectionState.Connected);
 
@@ -201,6 +201,7 @@ namespace Cyrivia.Services
                                     else
                                     {
                                         newDevice.NativeObject = null;
+                                        _fanDevices.Remove(newDevice);
                                         // failed to complete device details - just return not found
                                         _pairTask?.TrySetResult(false);
                                     }
