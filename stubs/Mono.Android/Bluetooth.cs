@@ -324,7 +324,7 @@ namespace Android.Bluetooth.LE {
         }
     }
 
-    // Reports every advertising peripheral that matches a filter, about every 200 ms, until stopped or the radio goes off.
+    // Reports every advertising peripheral that matches a filter, about every second, until stopped or the radio goes off.
     public sealed class BluetoothLeScanner : Java.Lang.Object {
         readonly Dictionary<ScanCallback, Timer> scans = new Dictionary<ScanCallback, Timer>();
         internal BluetoothLeScanner() { }
@@ -335,7 +335,7 @@ namespace Android.Bluetooth.LE {
                 Timer timer = null;
                 timer = new Timer(_ => Report(filters?.ToList(), callback, timer));
                 scans[callback] = timer;
-                timer.Change(50, 200);
+                timer.Change(50, 1000);
             }
         }
 
