@@ -57,7 +57,7 @@ namespace Xamarin.Forms.Xaml
         {
             var l = new XamlLoader(root, asm, this);
             l.Create(body);
-            if (l.created.TryGetValue(body, out var o) && o is BindableObject bo) NameScope.SetNameScope(bo, l.scope);
+            if (l.created.TryGetValue(body, out var o) && o is BindableObject bo && NameScope.GetNameScope(bo) == null) NameScope.SetNameScope(bo, l.scope);   // a view with its own XAML keeps its scope
             return l.Build(body, ch);
         }
 
