@@ -169,11 +169,15 @@ namespace Xamarin.Forms.Platform.Android {
 
         static IEnumerable<(Element element, int depth)> Visible(Element parent, int depth) {
             foreach (var child in parent.LogicalChildrenInternal.ToList()) {
-                if (child is VisualElement v && !v.IsVisible) continue;
+                if (child is VisualElement v && !v.IsVisible || OffPage(child)) continue;
                 yield return (child, depth);
                 foreach (var d in Visible(child, depth + 1)) yield return d;
             }
         }
+
+        // A carousel lays its items side by side and scrolls the selected one into view: the others are off the screen.
+        static bool OffPage(Element e) => Ancestors(e).Skip(1).FirstOrDefault(a => Is(a, "CarouselView")) is Element c
+            && Property(c, "Items") is System.Collections.IList items && items.Contains(e) && items.IndexOf(e) != (int)Property(c, "SelectedItemIndex");
 
         static string Describe(Element element) {
             var name = NameOf(element);

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (the Williwaw fan behind Android.Bluetooth): state and protocol only; no motor or air physics, sensors never drift or leave range, no bonding.
+// Stand-in for Mono.Android (the Williwaw fan behind Android.Bluetooth): state and protocol only; no motor or air physics, sensors never drift and leave range only when a test takes one away (LoseSensor), no bonding.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,6 +150,17 @@ namespace Android.Bluetooth
                 if (Connections == 0) return;
                 foreach (var s in _sensors) Notify(Williwaw, SensorList, s.Bytes());
                 _relay?.Change(Math.Min(8000, 1000 << Math.Min(++_relays, 3)), Timeout.Infinite);
+            }
+        }
+
+        // Sensor `index` (in the order of SENSORLIST) goes out of range: the fan then reports it with RSSI 0.
+        internal void LoseSensor(int index)
+        {
+            lock (Gate)
+            {
+                var before = Snapshot();
+                _sensors[index].Rssi = 0;
+                Publish(before);
             }
         }
 

@@ -58,7 +58,7 @@ namespace Cyrivia.ViewModels
 
         private async void Activate()
         {
-            var mode = new TemperatureDifferentialMode(TempDiff);
+            var mode = new TemperatureDifferentialMode(Device.TargetDelta);
             await _fanService.SetOrUpdateAutomaticMode(Device.DeviceId, mode.ToAutomaticMode());
         }
 
