@@ -24,7 +24,7 @@ namespace Cyrivia.Tests
             app.WaitFor("oscillate_off unchecked");
             app.Do("tap oSpeed3Off");
             app.WaitFor("oSpeed3On checked");
-            app.Do("tap clock", "tap Set power-off", "back");
+            app.Do("tap clock", "swipe _carouselView left", "tap Set power-off", "back");
             Assert.Contains("ImageButton clock_on", app.WaitFor("timerPowerOff"));
 
             app.Do("tap Kitchen", "wait 0.3", "tap Lounge");

@@ -19,14 +19,14 @@ namespace Cyrivia.Tests
             app.WaitFor("Label \"15\" [_speedLabel]");
             Assert.Contains("07:45AM", app.Screen);
 
-            app.Do("tap _imgBtnShowTimerSettings", "tap Cancel power-on", "set _sliderView Value 4", "tap Set power-off");
+            app.Do("tap _imgBtnShowTimerSettings", "tap Cancel power-on", "swipe _carouselView left", "set _sliderView Value 4", "tap Set power-off");
             app.WaitFor("Cancel power-off");
             var home = app.Do("back");
             Assert.DoesNotContain("timerPowerOn", home);
             Assert.Contains("timerPowerOff", home);
             app.WaitFor("Label \"00:59,");   // 4th slider step: one hour, counting down
 
-            app.Do("tap _imgBtnShowTimerSettings", "tap Cancel power-off");
+            app.Do("tap _imgBtnShowTimerSettings", "swipe _carouselView left", "tap Cancel power-off");
             app.WaitFor("Set power-off");
             Assert.DoesNotContain("timerPowerOff", app.Do("back"));
         }
@@ -36,9 +36,9 @@ namespace Cyrivia.Tests
         {
             var app = new AppSession();
             app.Pair("Lounge");
-            app.Do("tap _imgBtnShowTimerSettings", "tap Set power-off");
+            app.Do("tap _imgBtnShowTimerSettings", "swipe _carouselView left", "tap Set power-off");
             app.WaitFor("Cancel power-off");
-            Assert.Contains(Resources.MessageErrorDelayedStopSet, app.Do("tap Set power-on"));
+            Assert.Contains(Resources.MessageErrorDelayedStopSet, app.Do("swipe _carouselView right", "tap Set power-on"));
             Assert.DoesNotContain("timerPowerOn", app.Do("answer OK", "back"));
         }
     }
