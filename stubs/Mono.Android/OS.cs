@@ -25,8 +25,12 @@ namespace Android.OS {
         static readonly Queue<(Action action, bool tick)> queue = new Queue<(Action, bool)>();
         static Thread thread;
 
+        static int starts;
+
+        // What an app started earlier awaits comes back to nothing: its process is gone when the host starts the app again.
         sealed class Context : SynchronizationContext {
-            public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));
+            readonly int start = starts;
+            public override void Post(SendOrPostCallback d, object state) { if (start == starts) MainLoop.Post(() => d(state)); }
             public override void Send(SendOrPostCallback d, object state) {
                 if (IsMainThread) { d(state); return; }
                 using var done = new ManualResetEventSlim();
@@ -41,7 +45,7 @@ namespace Android.OS {
         public static bool IsMainThread => Thread.CurrentThread == thread;
 
         public static void EnsureCurrent() {
-            lock (gate) { thread = Thread.CurrentThread; queue.Clear(); }
+            lock (gate) { thread = Thread.CurrentThread; queue.Clear(); starts++; }
             SynchronizationContext.SetSynchronizationContext(new Context());
         }
 
