@@ -43,8 +43,8 @@ namespace Cyrivia.Tests
             var about = app.Do("tap info");
             Assert.StartsWith("== AboutPage", about);
             Assert.Matches(@"Label ""Version \d+\.\d+ b\.\d+""", about);
-            Assert.EndsWith("[open] https://www.fanmaker.example/", app.Do("tap Website"));
-            Assert.EndsWith("[open] https://www.fanmaker.example/assistance/", app.Do("tap Support videos"));
+            Assert.EndsWith("[open] https://www.fanmaker.example/", app.Do("tap www.gustvane.example"));
+            Assert.EndsWith("[open] https://www.fanmaker.example/assistance/", app.Do("tap www.gustvane.example/assistance/"));
             Assert.StartsWith("== HomePage", app.Do("back"));
         }
     }
