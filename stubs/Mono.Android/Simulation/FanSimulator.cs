@@ -111,7 +111,7 @@ namespace Android.Bluetooth
                 [DfuService] = new[] { Buttonless },
             };
             _dfu = new DfuTarget(this, $"C4:64:E3:00:D0:{index:X2}");
-            FanMemory.Recall(Address, ref _name, _picked);
+            FanMemory.Recall(Address, ref _name, ref _firmware, _picked);
         }
 
         public override string Name { get { lock (Gate) return _name; } }
@@ -266,12 +266,12 @@ namespace Android.Bluetooth
                 {
                     Array.Copy(v, 0, _picked[0], 0, 6);
                     Array.Copy(v, 8, _picked[1], 0, 6);
-                    FanMemory.Keep(Address, _name, _picked);
+                    FanMemory.Keep(Address, _name, _firmware, _picked);
                 }
                 else if (c.Equals(DeviceName))
                 {
                     _name = Encoding.UTF8.GetString(v, 0, Math.Min(v.Length, 20));
-                    FanMemory.Keep(Address, _name, _picked);
+                    FanMemory.Keep(Address, _name, _firmware, _picked);
                     Notify(Williwaw, DeviceName, Encoding.UTF8.GetBytes(_name));
                 }
                 else if (c.Equals(Buttonless))
@@ -338,6 +338,7 @@ namespace Android.Bluetooth
             lock (Gate)
             {
                 _firmware = Package;
+                FanMemory.Keep(Address, _name, _firmware, _picked);
                 _boot = DateTime.UtcNow;
                 _inDfu = false;
             }
