@@ -53,8 +53,8 @@ namespace Android.App {
         }
         public void CallActivityOnStart(Activity activity) => activity.Start();
         public void CallActivityOnResume(Activity activity) => activity.Resume();
-        public void CallActivityOnPause(Activity activity) => activity.Pause();
-        public void CallActivityOnStop(Activity activity) => activity.Stop();
-        public void CallActivityOnRestart(Activity activity) => activity.Restart();
+        internal void CallActivityOnPause(Activity activity) => activity.Pause();
+        internal void CallActivityOnStop(Activity activity) => activity.Stop();
+        internal void CallActivityOnRestart(Activity activity) => activity.Restart();
     }
 }

@@ -277,10 +277,6 @@ namespace Android.Bluetooth {
         public bool ExecuteReliableWrite() =>
             !busy && Operation(() => callback.OnReliableWriteCompleted(this, GattStatus.Success));
 
-        public void Disconnect() {
-            Operation(() => { if (Drop()) { Peripheral.OnDisconnected(); callback.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Disconnected); } });
-        }
-
         public void Close() {
             closed = true;
             if (Drop()) Peripheral.OnDisconnected();

@@ -44,25 +44,25 @@ namespace Android.Views {
         }
 
         public class LongClickEventArgs : EventArgs {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
+            internal LongClickEventArgs(bool handled) { Handled = handled; }
+            internal bool Handled { get; set; }
         }
         public class TouchEventArgs : EventArgs {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
+            internal TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
             public bool Handled { get; set; }
             public MotionEvent Event { get; }
         }
         public class FocusChangeEventArgs : EventArgs {
-            public FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; }
-            public bool Handled { get; set; }
+            internal FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; }
+            internal bool Handled { get; set; }
             public bool HasFocus { get; }
         }
     }
 
     public class ViewGroup : View {
         internal readonly List<View> Children = new List<View>();
-        public ViewGroup(Context context) : base(context) { }
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        internal ViewGroup(Context context) : base(context) { }
+        internal ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public void AddView(View child) => Children.Add(child);
 

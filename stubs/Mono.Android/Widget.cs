@@ -19,7 +19,7 @@ namespace Android.Text {
     }
 
     public class AfterTextChangedEventArgs : EventArgs {
-        public AfterTextChangedEventArgs(IEditable editable) { Editable = editable; }
+        internal AfterTextChangedEventArgs(IEditable editable) { Editable = editable; }
         public IEditable Editable { get; }
     }
 }
@@ -37,8 +37,8 @@ namespace Android.Widget {
     public class TextView : View {
         string text = "";
         readonly Drawable[] compound = new Drawable[4];
-        public TextView(Context context) : base(context) { }
-        public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        internal TextView(Context context) : base(context) { }
+        internal TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
@@ -63,8 +63,8 @@ namespace Android.Widget {
     }
 
     public class EditText : TextView {
-        public EditText(Context context) : base(context) { }
-        public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        internal EditText(Context context) : base(context) { }
+        internal EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class NumberPicker : LinearLayout {
@@ -89,10 +89,10 @@ namespace Android.Widget {
         }
 
         public class ValueChangeEventArgs : EventArgs {
-            public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-            public NumberPicker Picker { get; }
-            public int OldVal { get; }
-            public int NewVal { get; }
+            internal ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
+            internal NumberPicker Picker { get; }
+            internal int OldVal { get; }
+            internal int NewVal { get; }
         }
     }
 
@@ -113,7 +113,7 @@ namespace Android.Widget {
         }
 
         public class TimeChangedEventArgs : EventArgs {
-            public TimeChangedEventArgs(TimePicker view, int hourOfDay, int minute) { View = view; HourOfDay = hourOfDay; Minute = minute; }
+            internal TimeChangedEventArgs(TimePicker view, int hourOfDay, int minute) { View = view; HourOfDay = hourOfDay; Minute = minute; }
             public TimePicker View { get; }
             public int HourOfDay { get; }
             public int Minute { get; }

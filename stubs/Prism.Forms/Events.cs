@@ -10,7 +10,7 @@ namespace Prism.Events
         TEventType GetEvent<TEventType>() where TEventType : EventBase, new();
     }
 
-    public class EventAggregator : IEventAggregator
+    internal class EventAggregator : IEventAggregator
     {
         readonly Dictionary<Type, EventBase> _events = new Dictionary<Type, EventBase>();
 

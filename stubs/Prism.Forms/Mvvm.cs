@@ -37,9 +37,9 @@ namespace Prism.Mvvm
         internal static readonly Dictionary<Type, Type> Registered = new Dictionary<Type, Type>();
         static readonly ConditionalWeakTable<Page, List<BindableObject>> _partials = new ConditionalWeakTable<Page, List<BindableObject>>();
 
-        public static bool? GetAutowireViewModel(BindableObject bindable) => (bool?)bindable.GetValue(AutowireViewModelProperty);
-        public static void SetAutowireViewModel(BindableObject bindable, bool? value) => bindable.SetValue(AutowireViewModelProperty, value);
-        public static Page GetAutowirePartialView(BindableObject bindable) => (Page)bindable.GetValue(AutowirePartialViewProperty);
+        internal static bool? GetAutowireViewModel(BindableObject bindable) => (bool?)bindable.GetValue(AutowireViewModelProperty);
+        internal static void SetAutowireViewModel(BindableObject bindable, bool? value) => bindable.SetValue(AutowireViewModelProperty, value);
+        internal static Page GetAutowirePartialView(BindableObject bindable) => (Page)bindable.GetValue(AutowirePartialViewProperty);
         public static void SetAutowirePartialView(BindableObject bindable, Page value) => bindable.SetValue(AutowirePartialViewProperty, value);
 
         internal static List<BindableObject> GetPartialViews(Page page) => _partials.GetOrCreateValue(page);

@@ -14,11 +14,11 @@ namespace Xamarin.Forms.Platform.Android {
     }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement) {
+        internal ElementChangedEventArgs(TElement oldElement, TElement newElement) {
             OldElement = oldElement;
             NewElement = newElement;
         }
-        public TElement OldElement { get; }
+        internal TElement OldElement { get; }
         public TElement NewElement { get; }
     }
 
@@ -51,7 +51,7 @@ namespace Xamarin.Forms.Platform.Android {
     }
 
     public class FormsEditText : EditText {
-        public FormsEditText(Context context) : base(context) { }
+        internal FormsEditText(Context context) : base(context) { }
     }
 
     public class EntryRenderer : ViewRenderer<Entry, FormsEditText> {

@@ -18,11 +18,11 @@ namespace Xamarin.Forms
     {
         readonly Func<double, double> _easingFunc;
 
-        public Easing(Func<double, double> easingFunc) { _easingFunc = easingFunc; }
+        internal Easing(Func<double, double> easingFunc) { _easingFunc = easingFunc; }
 
-        public double Ease(double v) => _easingFunc(v);
+        internal double Ease(double v) => _easingFunc(v);
 
-        public static readonly Easing Linear = new Easing(x => x);
+        internal static readonly Easing Linear = new Easing(x => x);
         public static readonly Easing CubicInOut = new Easing(x => x < .5 ? 4 * x * x * x : Math.Pow(2 * x - 2, 3) / 2 + 1);
 
         public static implicit operator Easing(Func<double, double> func) => new Easing(func);

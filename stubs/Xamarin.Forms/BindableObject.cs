@@ -42,9 +42,9 @@ namespace Xamarin.Forms
 
         public string PropertyName { get; }
         public Type ReturnType { get; }
-        public Type DeclaringType { get; }
+        internal Type DeclaringType { get; }
         public object DefaultValue { get; }
-        public BindingMode DefaultBindingMode { get; }
+        internal BindingMode DefaultBindingMode { get; }
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null,
@@ -76,8 +76,8 @@ namespace Xamarin.Forms
         List<BindingExpression> _clrBindings;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
+        internal event PropertyChangingEventHandler PropertyChanging;
+        internal event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -100,7 +100,7 @@ namespace Xamarin.Forms
             SetLayer(property, LocalLayer, null, value);
         }
 
-        public void ClearValue(BindableProperty property) => ClearLayer(property, LocalLayer, null);
+        internal void ClearValue(BindableProperty property) => ClearLayer(property, LocalLayer, null);
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding) => SetBindingAt(targetProperty, LocalLayer, null, binding);
 

@@ -10,7 +10,7 @@ namespace Xamarin.Forms
     public enum Aspect { AspectFit, AspectFill, Fill }
     public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     public enum TextAlignment { Start, Center, End }
-    public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
+    internal enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
     public enum SeparatorVisibility { Default, None }
     public enum ListViewSelectionMode { None, Single }
     [Flags] public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
@@ -137,11 +137,11 @@ namespace Xamarin.Forms
         public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
     }
 
-    public class TextChangedEventArgs : EventArgs
+    internal class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
-        public string OldTextValue { get; }
-        public string NewTextValue { get; }
+        internal TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
+        internal string OldTextValue { get; }
+        internal string NewTextValue { get; }
     }
 
     public class Entry : InputView
@@ -154,7 +154,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Entry), TextAlignment.Start);
         public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry), null);
 
-        public event EventHandler<TextChangedEventArgs> TextChanged;
+        internal event EventHandler<TextChangedEventArgs> TextChanged;
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
@@ -171,8 +171,8 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object group, object item) { Group = group; Item = item; }
-        public object Group { get; }
+        internal ItemTappedEventArgs(object group, object item) { Group = group; Item = item; }
+        internal object Group { get; }
         public object Item { get; }
     }
 
@@ -259,7 +259,7 @@ namespace Xamarin.Forms
     public class SwipedEventArgs : EventArgs
     {
         public SwipedEventArgs(object parameter, SwipeDirection direction) { Parameter = parameter; Direction = direction; }
-        public object Parameter { get; }
+        internal object Parameter { get; }
         public SwipeDirection Direction { get; }
     }
 
@@ -281,10 +281,10 @@ namespace Xamarin.Forms
 
     public class PanUpdatedEventArgs : EventArgs
     {
-        public PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalx, double totaly) { StatusType = type; GestureId = gestureId; TotalX = totalx; TotalY = totaly; }
+        internal PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalx, double totaly) { StatusType = type; GestureId = gestureId; TotalX = totalx; TotalY = totaly; }
         public GestureStatus StatusType { get; }
-        public int GestureId { get; }
-        public double TotalX { get; }
+        internal int GestureId { get; }
+        internal double TotalX { get; }
         public double TotalY { get; }
     }
 

@@ -189,7 +189,7 @@ namespace Xamarin.Forms
         }
 
         public void Add(Style implicitStyle) => Add(implicitStyle.TargetType.FullName, implicitStyle);
-        public bool TryGetValue(string key, out object value) => _items.TryGetValue(key, out value);
+        internal bool TryGetValue(string key, out object value) => _items.TryGetValue(key, out value);
     }
 
     internal interface ICommandSource
@@ -208,9 +208,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true,
             coerceValue: (b, v) => (bool)v && (!(b is ICommandSource c) || c.Command == null || c.Command.CanExecute(c.CommandParameter)));
-        public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
+        internal static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
-        public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
+        internal static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
         public static readonly BindableProperty AnchorYProperty = BindableProperty.Create(nameof(AnchorY), typeof(double), typeof(VisualElement), .5d);
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement), null,
             propertyChanged: (b, o, n) => { ((Style)o)?.Unapply(b, StyleLayer); ((Style)n)?.Apply(b, StyleLayer); });

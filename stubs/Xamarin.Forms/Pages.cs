@@ -71,7 +71,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public interface INavigation
+    internal interface INavigation
     {
         IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
@@ -115,10 +115,10 @@ namespace Xamarin.Forms
         public Task<Page> PopModalAsync() => Task.FromResult(Application.Current?.PopModal());
     }
 
-    public class NavigationEventArgs : EventArgs
+    internal class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(Page page) { Page = page; }
-        public Page Page { get; }
+        internal NavigationEventArgs(Page page) { Page = page; }
+        internal Page Page { get; }
     }
 
     public class Page : VisualElement
@@ -129,7 +129,7 @@ namespace Xamarin.Forms
         internal bool Appeared;
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public INavigation Navigation => _navigation = _navigation ?? new PageNavigation(this);
+        internal INavigation Navigation => _navigation = _navigation ?? new PageNavigation(this);
 
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
@@ -158,13 +158,13 @@ namespace Xamarin.Forms
             OnDisappearing();
         }
 
-        public Task DisplayAlert(string title, string message, string cancel) =>
+        internal Task DisplayAlert(string title, string message, string cancel) =>
             AlertRequest.Open(title, message, new[] { cancel }, b => (object)null);
 
-        public Task<bool> DisplayAlert(string title, string message, string accept, string cancel) =>
+        internal Task<bool> DisplayAlert(string title, string message, string accept, string cancel) =>
             AlertRequest.Open(title, message, new[] { accept, cancel }, b => b == accept && accept != null);
 
-        public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons) =>
+        internal Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons) =>
             AlertRequest.Open(title, null, (buttons ?? new string[0]).Concat(new[] { destruction, cancel }).ToArray(), b => b);
     }
 
@@ -187,15 +187,13 @@ namespace Xamarin.Forms
 
         public NavigationPage(Page root) { PushAsync(root); }
 
-        public event EventHandler<NavigationEventArgs> Popped;
+        internal event EventHandler<NavigationEventArgs> Popped;
 
-        public Page CurrentPage => Stack.LastOrDefault();
-        public Page RootPage => Stack.FirstOrDefault();
+        internal Page CurrentPage => Stack.LastOrDefault();
+        internal Page RootPage => Stack.FirstOrDefault();
 
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
-        public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
 
-        public Task PushAsync(Page page)
+        internal Task PushAsync(Page page)
         {
             var old = CurrentPage;
             Stack.Add(page);
@@ -209,7 +207,7 @@ namespace Xamarin.Forms
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync()
+        internal Task<Page> PopAsync()
         {
             if (Stack.Count < 2) return Task.FromResult<Page>(null);
             var page = CurrentPage;
@@ -289,7 +287,5 @@ namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific
     {
         public static readonly BindableProperty UseSafeAreaProperty = BindableProperty.CreateAttached("UseSafeArea", typeof(bool), typeof(Page), false);
 
-        public static bool GetUseSafeArea(BindableObject element) => (bool)element.GetValue(UseSafeAreaProperty);
-        public static void SetUseSafeArea(BindableObject element, bool value) => element.SetValue(UseSafeAreaProperty, value);
     }
 }

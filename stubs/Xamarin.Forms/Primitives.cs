@@ -22,8 +22,7 @@ namespace Xamarin.Forms
         public double R { get; }
         public double G { get; }
         public double B { get; }
-        public double A { get; }
-        public bool IsDefault => _isDefault;
+        internal double A { get; }
 
         public static Color Default => new Color(-1, -1, -1, -1, true);
         public static readonly Color Transparent = FromRgba(255, 255, 255, 0);
@@ -78,14 +77,14 @@ namespace Xamarin.Forms
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
     }
 
-    public enum LayoutAlignment { Start, Center, End, Fill }
+    internal enum LayoutAlignment { Start, Center, End, Fill }
 
     public struct LayoutOptions
     {
-        public LayoutOptions(LayoutAlignment alignment, bool expands) { Alignment = alignment; Expands = expands; }
+        internal LayoutOptions(LayoutAlignment alignment, bool expands) { Alignment = alignment; Expands = expands; }
 
-        public LayoutAlignment Alignment { get; set; }
-        public bool Expands { get; set; }
+        internal LayoutAlignment Alignment { get; set; }
+        internal bool Expands { get; set; }
 
         public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
         public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
@@ -93,7 +92,6 @@ namespace Xamarin.Forms
         public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
         public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
         public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
-        public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
         public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
     }
 
@@ -103,10 +101,10 @@ namespace Xamarin.Forms
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
 
         public double Value { get; }
-        public GridUnitType GridUnitType { get; }
+        internal GridUnitType GridUnitType { get; }
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
-        public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
+        internal static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
 
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
     }
@@ -124,7 +122,7 @@ namespace Xamarin.Forms
         public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
 
         public double X { get; set; }
-        public double Y { get; set; }
+        internal double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
     }
@@ -136,9 +134,9 @@ namespace Xamarin.Forms
         public static implicit operator ImageSource(string source) => source == null ? null : FromFile(source);
     }
 
-    public sealed class FileImageSource : ImageSource
+    internal sealed class FileImageSource : ImageSource
     {
-        public string File { get; set; }
+        internal string File { get; set; }
 
         public override string ToString() => File;
     }

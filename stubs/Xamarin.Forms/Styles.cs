@@ -84,11 +84,11 @@ namespace Xamarin.Forms
         }
     }
 
-    public sealed class Trigger : TriggerBase
+    internal sealed class Trigger : TriggerBase
     {
         readonly PropertyCondition _condition = new PropertyCondition();
 
-        public Trigger(Type targetType) : base(targetType) { Conds.Add(_condition); }
+        internal Trigger(Type targetType) : base(targetType) { Conds.Add(_condition); }
 
         public BindableProperty Property { get => _condition.Property; set => _condition.Property = value; }
         public object Value { get => _condition.Value; set => _condition.Value = value; }
@@ -145,7 +145,7 @@ namespace Xamarin.Forms
         internal override object Expected => Value;
     }
 
-    public sealed class PropertyCondition : Condition
+    internal sealed class PropertyCondition : Condition
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
@@ -177,7 +177,7 @@ namespace Xamarin.Forms
 
     public abstract class DataTemplateSelector : DataTemplate
     {
-        public DataTemplate SelectTemplate(object item, BindableObject container) => OnSelectTemplate(item, container);
+        internal DataTemplate SelectTemplate(object item, BindableObject container) => OnSelectTemplate(item, container);
 
         protected abstract DataTemplate OnSelectTemplate(object item, BindableObject container);
     }

@@ -35,18 +35,13 @@ namespace Xamarin.Forms.Xaml
         new T ProvideValue(IServiceProvider serviceProvider);
     }
 
-    public interface IValueProvider
-    {
-        object ProvideValue(IServiceProvider serviceProvider);
-    }
-
     public interface IProvideValueTarget
     {
         object TargetObject { get; }
         object TargetProperty { get; }
     }
 
-    public interface IRootObjectProvider
+    internal interface IRootObjectProvider
     {
         object RootObject { get; }
     }
