@@ -23,7 +23,7 @@ namespace Cyrivia.Services.Infrastructure.Impl
             }
             else
             {
-                Preferences.Set(key, JsonConvert.SerializeObject(value));
+                AddOrUpdateValue(key, value);
             }
         }
 
@@ -51,7 +51,7 @@ namespace Cyrivia.Services.Infrastructure.Impl
                 return defaultValue;
             }
 
-            return Contains(key) ? JsonConvert.DeserializeObject<T>(Preferences.Get(key, null)) : defaultValue;
+            return GetValueOrDefault(key, default(T));
         }
 
         public void Remove(string key)
