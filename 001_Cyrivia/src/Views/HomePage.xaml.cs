@@ -90,7 +90,7 @@ namespace Cyrivia.Views
             bool isConnected = device.IsConnectedAndPoweredOn;
 
             _speedSliderView.IsVisible = isConnected;
-            _fanLogo.Source = device.IsConnectedAndPoweredOn ? "cyrivia_on" : "cyrivia_off";
+            _fanLogo.Source = isConnected ? "cyrivia_on" : "cyrivia_off";
 
             if (isConnected) {
                 if (!_fanLogo.AnimationIsRunning(_fanAnimHandle)) {
