@@ -45,17 +45,6 @@ namespace Xamarin.Forms
 
         public Binding() { }
 
-        public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, object converterParameter = null,
-            string stringFormat = null, object source = null)
-        {
-            Path = path;
-            Mode = mode;
-            Converter = converter;
-            ConverterParameter = converterParameter;
-            StringFormat = stringFormat;
-            Source = source;
-        }
-
         public string Path { get; set; }
         public object Source { get; set; }
         public IValueConverter Converter { get; set; }

@@ -150,7 +150,7 @@ namespace Xamarin.Forms
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
 
-        internal override BindingBase BindingFor(BindableObject target) => new Binding(Property.PropertyName, source: target);
+        internal override BindingBase BindingFor(BindableObject target) => new Binding { Path = Property.PropertyName, Source = target };
         internal override object Expected => Value;
     }
 
