@@ -2,8 +2,7 @@
 // in $CYRIVIA_DATA/simulated-fans.json, keyed by address; nothing else a real fan keeps (power, timers, modes) is kept.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
+using Android.App;
 
 namespace Android.Bluetooth
 {
@@ -13,18 +12,14 @@ namespace Android.Bluetooth
 
         static readonly object Gate = new object();
 
-        static string FilePath => Path.Combine(Environment.GetEnvironmentVariable("CYRIVIA_DATA") is { Length: > 0 } dir ? dir
-            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "Cyrivia"), "simulated-fans.json");
-
-        static Dictionary<string, Kept> Load(string path) =>
-            File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, Kept>>(File.ReadAllText(path)) : new Dictionary<string, Kept>();
+        const string FileName = "simulated-fans.json";
 
         // Fills in what the fan at this address kept; leaves the defaults when it kept nothing.
         internal static void Recall(string address, ref string name, ref string firmware, byte[][] picked)
         {
             lock (Gate)
             {
-                if (!Load(FilePath).TryGetValue(address, out var k)) return;
+                if (!AppData.Read<Kept>(FileName).TryGetValue(address, out var k)) return;
                 name = k.Name ?? name;
                 firmware = k.Firmware ?? firmware;
                 if (k.SensorA != null) Convert.FromHexString(k.SensorA).CopyTo(picked[0], 0);
@@ -36,12 +31,9 @@ namespace Android.Bluetooth
         {
             lock (Gate)
             {
-                var path = FilePath;
-                var all = Load(path);
+                var all = AppData.Read<Kept>(FileName);
                 all[address] = new Kept { Name = name, Firmware = firmware, SensorA = Convert.ToHexString(picked[0]), SensorB = Convert.ToHexString(picked[1]) };
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
-                File.Move(path + ".tmp", path, true);
+                AppData.Write(FileName, all);
             }
         }
     }
