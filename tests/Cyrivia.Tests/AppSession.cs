@@ -36,10 +36,23 @@ namespace Cyrivia.Tests
         // Waits until the screen shows the text, up to the given seconds.
         public string WaitFor(string text, int seconds = 10)
         {
-            for (var i = 0; i < seconds * 2 && !Screen.Contains(text); i++)
-                Screen = TextScreen.Execute("wait 0.5");
+            Until(() => Screen.Contains(text), seconds);
             Assert.Contains(text, Screen);
             return Screen;
+        }
+
+        // Waits until the screen no longer shows the text, up to the given seconds.
+        public string WaitGone(string text, int seconds = 10)
+        {
+            Until(() => !Screen.Contains(text), seconds);
+            Assert.DoesNotContain(text, Screen);
+            return Screen;
+        }
+
+        void Until(Func<bool> done, int seconds)
+        {
+            for (var i = 0; i < seconds * 2 && !done(); i++)
+                Screen = TextScreen.Execute("wait 0.5");
         }
 
         // A new user pairs the fan in range under the given name and lands on Home.

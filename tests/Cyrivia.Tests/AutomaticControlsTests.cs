@@ -21,7 +21,8 @@ namespace Cyrivia.Tests
         // Bluetooth off and on: Home then shows the modes the fan reports when it is read again.
         static string Reconnected(AppSession app, string text)
         {
-            Assert.DoesNotContain(text, app.Do("bt off"));
+            app.Do("bt off");
+            app.WaitGone(text);
             app.Do("bt on");
             return app.WaitFor(text);
         }
