@@ -39,6 +39,7 @@ namespace Android.Graphics.Drawables {
     internal sealed class ResourceDrawable : Drawable {
         public ResourceDrawable(int id) { Id = id; }
         public int Id { get; }
+        public string Name => Android.Runtime.ResourceIdManager.NameOf("Drawable", Id);
     }
 
     public class ShapeDrawable : Drawable {

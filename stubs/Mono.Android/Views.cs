@@ -1,9 +1,8 @@
-// Stand-in for Mono.Android (Android.Views): no measuring, layout, drawing or input dispatch; LayoutInflater builds view trees from the layout XML files.
+// Stand-in for Mono.Android (Android.Views): no measuring, layout or drawing, and a touch goes straight to the view's listeners; LayoutInflater builds view trees from the layout XML files.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics.Drawables;
@@ -88,11 +87,7 @@ namespace Android.Views {
         internal LayoutInflater(Context context) { this.context = context; }
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot) {
-            var name = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                .Where(t => t.Name == "Layout" && t.DeclaringType?.Name == "Resource")
-                .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static))
-                .First(f => f.FieldType == typeof(int) && (int)(f.IsLiteral ? f.GetRawConstantValue() : f.GetValue(null)) == resource).Name;
+            var name = Android.Runtime.ResourceIdManager.NameOf("Layout", resource);
             var xml = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".xml"));
             var view = Create(xml.Root);
             if (root != null && attachToRoot) { root.AddView(view); return root; }

@@ -11,7 +11,9 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using Android.App;
 using Android.Bluetooth;
+using Android.Graphics.Drawables;
 using Android.OS;
+using Android.Views;
 using Android.Widget;
 
 namespace Xamarin.Forms.Platform.Android {
@@ -86,10 +88,15 @@ namespace Xamarin.Forms.Platform.Android {
             var alert = DialogQueue.Open.LastOrDefault();
             switch (verb.ToLowerInvariant()) {
                 case "": break;
-                case "tap" or "hold" or "type" or "set" or "swipe" when alert != null:
+                case "tap" or "hold" or "type" or "set" or "swipe" or "enter" when alert != null:
                     Log("an alert is open: 'answer' it or go 'back'");
                     break;
-                case "tap": Touch(Find(Unquote(rest))); break;
+                case "tap": {
+                    var element = Find(Unquote(rest));
+                    if (element != null && ImageOf(element) == Unquote(rest) && NativeTree.Get(element)?.Control is TextView field) TouchDrawable(field);
+                    else Touch(element);
+                    break;
+                }
                 case "hold": Hold(Find(Unquote(rest))); break;
                 case "type": {
                     var (name, text) = Split(rest);
@@ -107,6 +114,7 @@ namespace Xamarin.Forms.Platform.Android {
                     Swipe(Unquote(rest.Substring(0, Math.Max(at, 0))), rest.Substring(at + 1).ToLowerInvariant());
                     break;
                 }
+                case "enter": Enter(); break;
                 case "answer": Answer(Unquote(rest)); break;
                 case "back" when alert != null: alert.Answer(alert.Buttons.Last()); break;
                 case "back": activity.OnBackPressed(); break;
@@ -187,7 +195,7 @@ namespace Xamarin.Forms.Platform.Android {
                 case Label _ when string.IsNullOrEmpty(text) && name == null: return null;
                 case Image _ when ImageOf(element) == null && name == null: return null;
                 case Label _: case Button _: shown = $"\"{text}\""; break;
-                case Entry entry: shown = string.IsNullOrEmpty(entry.Text) ? $"({text})" : $"\"{text}\""; break;
+                case Entry entry: shown = (string.IsNullOrEmpty(entry.Text) ? $"({text})" : $"\"{text}\"") + (ImageOf(entry) is string drawable ? " " + drawable : ""); break;
                 case Image _: case ImageButton _: shown = ImageOf(element); break;
                 default:
                     shown = StateOf(element);
@@ -206,7 +214,9 @@ namespace Xamarin.Forms.Platform.Android {
             _ => null
         })?.Replace("\r", "").Replace('\n', ' ');
 
-        static string ImageOf(Element element) => ((element as Image)?.Source ?? (element as ImageButton)?.Source) is FileImageSource f ? f.File : null;
+        // An image's source, or the drawable a text field shows beside its text (the entry's clear button).
+        static string ImageOf(Element element) => ((element as Image)?.Source ?? (element as ImageButton)?.Source) is FileImageSource f ? f.File
+            : (NativeTree.Get(element)?.Control as TextView)?.CompoundDrawables.OfType<ResourceDrawable>().FirstOrDefault()?.Name;
 
         static string StateOf(Element element) {
             if (Is(element, "ToggleImageButton")) return (bool)Property(element, "IsChecked") ? "checked" : "unchecked";
@@ -262,6 +272,20 @@ namespace Xamarin.Forms.Platform.Android {
                 if (node != null && node.Effects.Count > 0 && (node.Control?.PerformLongClick() == true || node.Container.PerformLongClick())) return;
             }
             Touch(element);
+        }
+
+        // A touch on a text field's drawable, which sits at its right edge: down, then up, to the field's touch listeners.
+        static void TouchDrawable(TextView field) {
+            field.DispatchTouch(new MotionEvent(MotionEventActions.Down, field.Right));
+            field.DispatchTouch(new MotionEvent(MotionEventActions.Up, field.Right));
+        }
+
+        // The keyboard's return key on the entry that has the focus.
+        static void Enter() {
+            var entry = Visible(TopPage() ?? (Element)Application.Current, 0).Select(v => v.element).OfType<Entry>()
+                .FirstOrDefault(e => NativeTree.Get(e)?.Control?.IsFocused == true);
+            if (entry == null) Log("no entry has the focus");
+            else entry.SendCompleted();
         }
 
         static IEnumerable<Element> Ancestors(Element element) {

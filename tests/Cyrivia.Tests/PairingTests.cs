@@ -4,7 +4,7 @@ namespace Cyrivia.Tests
 {
     public class PairingTests
     {
-        // Job 2: the fan found → save page with its name; a one-letter name is refused; a proper name pairs → Home;
+        // Job 2: the fan found → save page with its name; a one-letter or cleared name is refused; a proper name pairs → Home;
         // a second pairing from Home's device list ("add") can be cancelled.
         [Fact]
         public void NewUserPairsAndNamesTheFanThenCancelsAnAdd()
@@ -12,7 +12,11 @@ namespace Cyrivia.Tests
             var app = new AppSession();
             Assert.Contains("CustomEntry \"Williwaw\"", app.WaitFor("Finish"));
             Assert.StartsWith("== PairingSaveDevicePage", app.Do("type CustomEntry L", "tap Finish", "wait 1.5"));
-            app.Do("type CustomEntry Lounge", "tap Finish");
+            // The clear button shows once there is text; it empties the entry, and the return key refuses the empty name.
+            Assert.Contains("CustomEntry \"Lounge\" ic_close", app.Do("type CustomEntry Lounge"));
+            Assert.Contains("CustomEntry (Fan name)", app.Do("tap ic_close", "enter", "wait 1.5"));
+            Assert.StartsWith("== PairingSaveDevicePage", app.Screen);
+            app.Do("type CustomEntry Lounge", "enter");
             Assert.Contains("Label \"Lounge\"", app.WaitFor("== HomePage"));
 
             app.Do("tap Lounge", "wait 0.3", "tap add");
