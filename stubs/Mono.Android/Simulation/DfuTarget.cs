@@ -1,6 +1,8 @@
-// Stand-in for Mono.Android (the Williwaw fan's Nordic secure DFU bootloader): checks sizes and CRC-32 only; the init packet is not parsed, nothing is signed or flashed.
+// Stand-in for Mono.Android (the Williwaw fan's Nordic secure DFU bootloader): checks sizes and CRC-32 only; the init packet is only searched for the revision text (such as "v0.16") the fan then reports, nothing is signed or flashed.
 using System;
 using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
 using Java.Util;
 
 namespace Android.Bluetooth
@@ -16,6 +18,7 @@ namespace Android.Bluetooth
         int _type = 1, _prn, _packets;
         bool _on, _initDone;
         byte[] _last = Array.Empty<byte>();
+        readonly List<byte> _init = new List<byte>(); // the command object's bytes
 
         internal DfuTarget(SimulatedFan fan, string address)
         {
@@ -35,6 +38,7 @@ namespace Android.Bluetooth
                 Array.Clear(_offset); Array.Clear(_execOffset); Array.Clear(_start); Array.Clear(_size);
                 Array.Clear(_crc); Array.Clear(_execCrc);
                 _type = 1; _prn = _packets = 0; _initDone = false; _on = true;
+                _init.Clear();
             }
         }
 
@@ -57,6 +61,7 @@ namespace Android.Bluetooth
                 if (!_on || v == null || v.Length == 0) return;
                 if (c.Equals(Packet))
                 {
+                    if (_type == 1) _init.AddRange(v);
                     _offset[_type] += v.Length;
                     _crc[_type] = Crc32(_crc[_type], v);
                     if (_prn > 0 && ++_packets % _prn == 0) Respond(0x03, 1, _offset[_type], (int)_crc[_type]);
@@ -77,6 +82,7 @@ namespace Android.Bluetooth
                         _start[t] = _offset[t] = t == 1 ? 0 : _execOffset[2];
                         _crc[t] = t == 1 ? 0 : _execCrc[2];
                         _size[t] = size;
+                        if (t == 1) _init.Clear();
                         _packets = 0;
                         Respond(0x01, 1);
                         break;
@@ -111,12 +117,13 @@ namespace Android.Bluetooth
             Notify(SimulatedFan.DfuService, Control, b);
         }
 
-        // Validated: the bootloader resets, this peripheral goes quiet and the fan comes back on the new firmware.
+        // Validated: the bootloader resets, this peripheral goes quiet and the fan comes back on the revision the init packet names.
         void Finish()
         {
             _on = false;
             if (Connections > 0) Drop(300);
-            Later(_fan.LeaveDfu, 500);
+            var revision = Regex.Match(Encoding.ASCII.GetString(_init.ToArray()), @"v\d+\.\d+");
+            Later(() => _fan.LeaveDfu(revision.Success ? revision.Value : null), 500);
         }
 
         internal static uint Crc32(uint crc, byte[] data)

@@ -333,11 +333,12 @@ namespace Android.Bluetooth
             }, 200);
         }
 
-        internal void LeaveDfu()
+        // Back from the bootloader on the revision it was sent; an init packet that names none leaves the fan's revision as it was.
+        internal void LeaveDfu(string firmware)
         {
             lock (Gate)
             {
-                _firmware = Package;
+                _firmware = firmware ?? _firmware;
                 FanMemory.Keep(Address, _name, _firmware, _picked);
                 _boot = DateTime.UtcNow;
                 _inDfu = false;
