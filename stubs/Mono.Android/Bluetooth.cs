@@ -10,10 +10,10 @@ using Android.Content;
 using Java.Util;
 
 namespace Android.Bluetooth {
-    public enum State { Off = 10, TurningOn = 11, On = 12, TurningOff = 13 }
-    public enum GattStatus { Success = 0, ReadNotPermitted = 2, WriteNotPermitted = 3, RequestNotSupported = 6, Failure = 257 }
+    public enum State { Off = 10, On = 12 }
+    public enum GattStatus { Success = 0, ReadNotPermitted = 2, WriteNotPermitted = 3 }
     public enum ProfileState { Disconnected = 0, Connecting = 1, Connected = 2, Disconnecting = 3 }
-    public enum BluetoothTransports { Auto = 0, Bredr = 1, Le = 2 }
+    public enum BluetoothTransports { Auto = 0, Le = 2 }
 
     internal interface ISimulatedPeripheral {
         string Address { get; }
@@ -286,8 +286,8 @@ namespace Android.Bluetooth {
 }
 
 namespace Android.Bluetooth.LE {
-    public enum ScanMode { Opportunistic = -1, LowPower = 0, Balanced = 1, LowLatency = 2 }
-    public enum ScanCallbackType { AllMatches = 1, FirstMatch = 2, MatchLost = 4 }
+    public enum ScanMode { Balanced = 1 }
+    public enum ScanCallbackType { AllMatches = 1 }
 
     public abstract class ScanCallback : Java.Lang.Object {
         public virtual void OnScanResult(ScanCallbackType callbackType, ScanResult result) { }
@@ -311,12 +311,9 @@ namespace Android.Bluetooth.LE {
     }
 
     public sealed class ScanSettings : Java.Lang.Object {
-        internal ScanMode Mode { get; private set; }
-
         public sealed class Builder : Java.Lang.Object {
-            ScanMode mode = ScanMode.LowPower;
-            public Builder SetScanMode(ScanMode scanMode) { mode = scanMode; return this; }
-            public ScanSettings Build() => new ScanSettings { Mode = mode };
+            public Builder SetScanMode(ScanMode scanMode) => this;
+            public ScanSettings Build() => new ScanSettings();
         }
     }
 

@@ -52,12 +52,12 @@ namespace Android.Content {
 }
 
 namespace Android.Content.PM {
-    public enum Permission { Denied = -1, Granted = 0 }
+    public enum Permission { }
 
     [Flags]
     public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum LaunchMode { SingleTop = 1 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 }

@@ -1,10 +1,8 @@
-// Stand-in for Mono.Android (Android.Graphics and Drawables): plain data holders; nothing is rasterized.
-using System;
+// Stand-in for Mono.Android (Android.Graphics and Drawables): nothing is kept or rasterized, but the resource id a drawable comes from.
 
 namespace Android.Graphics {
     public struct Color {
         readonly int argb;
-        internal Color(int argb) { this.argb = argb; }
         internal Color(byte r, byte g, byte b, byte a) { argb = a << 24 | r << 16 | g << 8 | b; }
         public static explicit operator int(Color c) => c.argb;
     }
@@ -17,14 +15,7 @@ namespace Android.Graphics {
     }
 
     public class LinearGradient : Shader {
-        public LinearGradient(float x0, float y0, float x1, float y1, int[] colors, float[] positions, TileMode tile) {
-            Start = (x0, y0); End = (x1, y1); Colors = colors; Positions = positions; Tile = tile;
-        }
-        internal (float X, float Y) Start { get; }
-        internal (float X, float Y) End { get; }
-        internal int[] Colors { get; }
-        internal float[] Positions { get; }
-        internal TileMode Tile { get; }
+        public LinearGradient(float x0, float y0, float x1, float y1, int[] colors, float[] positions, TileMode tile) { }
     }
 }
 
@@ -44,8 +35,7 @@ namespace Android.Graphics.Drawables {
 
     public class ShapeDrawable : Drawable {
         public Shapes.Shape Shape { get; set; }
-        internal ShaderFactory Factory { get; private set; }
-        public void SetShaderFactory(ShaderFactory factory) => Factory = factory;
+        public void SetShaderFactory(ShaderFactory factory) { }
 
         public abstract class ShaderFactory : Java.Lang.Object {
             protected ShaderFactory() { }

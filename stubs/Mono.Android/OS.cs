@@ -7,7 +7,7 @@ using System.Threading;
 namespace Android.OS {
     public sealed class Bundle : Java.Lang.Object { }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, Q = 29 }
+    public enum BuildVersionCodes { Q = 29 }
 
     public static class Build {
         public static class VERSION {

@@ -17,14 +17,13 @@ namespace Android.Views {
         public bool LongClickable { get; set; }
         public int Right { get; internal set; }
         public bool IsFocused { get; private set; }
-        internal Drawable Background { get; private set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
 
-        public void SetBackground(Drawable background) => Background = background;
+        public void SetBackground(Drawable background) { }
 
         internal bool PerformLongClick() {
             var e = new LongClickEventArgs(true);
@@ -39,7 +38,7 @@ namespace Android.Views {
         internal void SetFocused(bool focused) {
             if (IsFocused == focused) return;
             IsFocused = focused;
-            FocusChange?.Invoke(this, new FocusChangeEventArgs(true, focused));
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(focused));
         }
 
         public class LongClickEventArgs : EventArgs {
@@ -52,8 +51,7 @@ namespace Android.Views {
             public MotionEvent Event { get; }
         }
         public class FocusChangeEventArgs : EventArgs {
-            internal FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; }
-            internal bool Handled { get; set; }
+            internal FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
             public bool HasFocus { get; }
         }
     }
@@ -68,13 +66,11 @@ namespace Android.Views {
         public class LayoutParams : Java.Lang.Object {
             public const int MatchParent = -1;
             public const int WrapContent = -2;
-            public LayoutParams(int width, int height) { Width = width; Height = height; }
-            internal int Width { get; }
-            internal int Height { get; }
+            public LayoutParams(int width, int height) { }
         }
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+    public enum MotionEventActions { Down = 0, Up = 1 }
 
     public sealed class MotionEvent : Java.Lang.Object {
         internal MotionEvent(MotionEventActions action, float rawX) { Action = action; RawX = rawX; }

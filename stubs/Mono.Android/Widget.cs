@@ -27,7 +27,6 @@ namespace Android.Text {
 namespace Android.Widget {
     public class LinearLayout : ViewGroup {
         public LinearLayout(Context context) : base(context) { }
-        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public new class LayoutParams : ViewGroup.LayoutParams {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -38,7 +37,6 @@ namespace Android.Widget {
         string text = "";
         readonly Drawable[] compound = new Drawable[4];
         internal TextView(Context context) : base(context) { }
-        internal TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
@@ -64,13 +62,11 @@ namespace Android.Widget {
 
     public class EditText : TextView {
         internal EditText(Context context) : base(context) { }
-        internal EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class NumberPicker : LinearLayout {
         int min, max, value;
         public NumberPicker(Context context) : base(context) { }
-        public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
 
@@ -85,20 +81,16 @@ namespace Android.Widget {
         internal void Scroll(int newValue) {
             var old = value;
             Value = newValue;
-            if (old != value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, value));
+            if (old != value) ValueChanged?.Invoke(this, new ValueChangeEventArgs());
         }
 
         public class ValueChangeEventArgs : EventArgs {
-            internal ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-            internal NumberPicker Picker { get; }
-            internal int OldVal { get; }
-            internal int NewVal { get; }
+            internal ValueChangeEventArgs() { }
         }
     }
 
     public class TimePicker : ViewGroup {
         int hour, minute;
-        public TimePicker(Context context) : base(context) { }
         public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<TimeChangedEventArgs> TimeChanged;
@@ -109,12 +101,11 @@ namespace Android.Widget {
         void SetTime(int h, int m) {
             if (h == hour && m == minute) return;
             hour = h; minute = m;
-            TimeChanged?.Invoke(this, new TimeChangedEventArgs(this, h, m));
+            TimeChanged?.Invoke(this, new TimeChangedEventArgs(h, m));
         }
 
         public class TimeChangedEventArgs : EventArgs {
-            internal TimeChangedEventArgs(TimePicker view, int hourOfDay, int minute) { View = view; HourOfDay = hourOfDay; Minute = minute; }
-            public TimePicker View { get; }
+            internal TimeChangedEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
             public int HourOfDay { get; }
             public int Minute { get; }
         }

@@ -83,9 +83,7 @@ namespace Prism.Ioc
 
     public static class IContainerRegistryExtensions
     {
-        internal static void Register<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom => registry.Register(typeof(TFrom), typeof(TTo));
         public static void RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom => registry.RegisterSingleton(typeof(TFrom), typeof(TTo));
-        internal static void RegisterInstance<TInterface>(this IContainerRegistry registry, TInterface instance) => registry.RegisterInstance(typeof(TInterface), instance);
 
         public static void RegisterForNavigation<TView>(this IContainerRegistry registry, string name = null) where TView : Page =>
             PageNavigationService.Pages[name ?? typeof(TView).Name] = typeof(TView);

@@ -40,9 +40,9 @@ namespace Prism.AppModel
 
 namespace Prism.Logging
 {
-    public enum Category { Debug, Exception, Info, Warn }
+    public enum Category { }
 
-    public enum Priority { None, High, Medium, Low }
+    public enum Priority { }
 
     public interface ILoggerFacade
     {

@@ -14,11 +14,7 @@ namespace Xamarin.Forms.Platform.Android {
     }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element {
-        internal ElementChangedEventArgs(TElement oldElement, TElement newElement) {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-        internal TElement OldElement { get; }
+        internal ElementChangedEventArgs(TElement newElement) { NewElement = newElement; }
         public TElement NewElement { get; }
     }
 
@@ -42,7 +38,7 @@ namespace Xamarin.Forms.Platform.Android {
             if (old != null) old.PropertyChanged -= OnElementPropertyChanged;
             Element = (TView)element;
             if (Element != null) Element.PropertyChanged += OnElementPropertyChanged;
-            OnElementChanged(new ElementChangedEventArgs<TView>(old, Element));
+            OnElementChanged(new ElementChangedEventArgs<TView>(Element));
         }
     }
 

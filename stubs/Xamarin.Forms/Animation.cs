@@ -24,8 +24,6 @@ namespace Xamarin.Forms
 
         internal static readonly Easing Linear = new Easing(x => x);
         public static readonly Easing CubicInOut = new Easing(x => x < .5 ? 4 * x * x * x : Math.Pow(2 * x - 2, 3) / 2 + 1);
-
-        public static implicit operator Easing(Func<double, double> func) => new Easing(func);
     }
 
     public class Animation

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 
 namespace Xamarin.Forms
 {
-    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource }
 
     public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
     public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);

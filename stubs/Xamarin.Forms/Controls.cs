@@ -8,13 +8,12 @@ using System.Windows.Input;
 namespace Xamarin.Forms
 {
     public enum Aspect { AspectFit, AspectFill, Fill }
-    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
-    public enum TextAlignment { Start, Center, End }
-    internal enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
+    public enum LineBreakMode { WordWrap, TailTruncation }
+    public enum TextAlignment { Start, Center }
     public enum SeparatorVisibility { Default, None }
     public enum ListViewSelectionMode { None, Single }
-    [Flags] public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
-    public enum GestureStatus { Started, Running, Completed, Canceled }
+    [Flags] public enum SwipeDirection { Right = 1, Left = 2 }
+    public enum GestureStatus { Started, Running }
 
     [ContentProperty(nameof(Text))]
     public class Label : View
@@ -137,24 +136,14 @@ namespace Xamarin.Forms
         public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
     }
 
-    internal class TextChangedEventArgs : EventArgs
-    {
-        internal TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
-        internal string OldTextValue { get; }
-        internal string NewTextValue { get; }
-    }
-
     public class Entry : InputView
     {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Entry), null, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((Entry)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Entry), null, BindingMode.TwoWay);
         public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(Entry), null);
         public static readonly BindableProperty PlaceholderColorProperty = BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(Entry), Color.Default);
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Entry), -1d);
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Entry), TextAlignment.Start);
         public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry), null);
-
-        internal event EventHandler<TextChangedEventArgs> TextChanged;
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
@@ -171,8 +160,7 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        internal ItemTappedEventArgs(object group, object item) { Group = group; Item = item; }
-        internal object Group { get; }
+        internal ItemTappedEventArgs(object item) { Item = item; }
         public object Item { get; }
     }
 
@@ -201,7 +189,7 @@ namespace Xamarin.Forms
 
         ItemsTracker Tracker => _tracker = _tracker ?? new ItemsTracker(Regenerate);
 
-        internal void NotifyItemTapped(object item) => ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item));
+        internal void NotifyItemTapped(object item) => ItemTapped?.Invoke(this, new ItemTappedEventArgs(item));
 
         void Regenerate()
         {
@@ -258,8 +246,7 @@ namespace Xamarin.Forms
 
     public class SwipedEventArgs : EventArgs
     {
-        public SwipedEventArgs(object parameter, SwipeDirection direction) { Parameter = parameter; Direction = direction; }
-        internal object Parameter { get; }
+        public SwipedEventArgs(object parameter, SwipeDirection direction) { Direction = direction; }
         public SwipeDirection Direction { get; }
     }
 
@@ -281,18 +268,15 @@ namespace Xamarin.Forms
 
     public class PanUpdatedEventArgs : EventArgs
     {
-        internal PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalx, double totaly) { StatusType = type; GestureId = gestureId; TotalX = totalx; TotalY = totaly; }
+        PanUpdatedEventArgs() { }
         public GestureStatus StatusType { get; }
-        internal int GestureId { get; }
-        internal double TotalX { get; }
         public double TotalY { get; }
     }
 
+    // The text screen has no drag touch, so nothing pans.
     public class PanGestureRecognizer : GestureRecognizer
     {
-        public event EventHandler<PanUpdatedEventArgs> PanUpdated;
-
-        internal void SendPan(View sender, GestureStatus status, double totalX, double totalY) => PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(status, 0, totalX, totalY));
+        public event EventHandler<PanUpdatedEventArgs> PanUpdated { add { } remove { } }
     }
 
     public sealed class Command : ICommand

@@ -57,8 +57,6 @@ namespace Xamarin.Forms
 
         public static IMessagingCenter Instance { get; } = new MessagingCenter();
 
-        internal static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class => Instance.Send(sender, message, args);
-
         public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class =>
             Instance.Subscribe(subscriber, message, callback, source);
 

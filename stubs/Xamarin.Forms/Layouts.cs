@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace Xamarin.Forms
 {
     public enum StackOrientation { Vertical, Horizontal }
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
+    public enum ScrollOrientation { Vertical }
     public enum GridUnitType { Absolute, Star, Auto }
 
     public abstract class Layout : View

@@ -75,8 +75,6 @@ namespace Xamarin.Forms
     {
         IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
-        Task PushAsync(Page page);
-        Task<Page> PopAsync();
         Task PushModalAsync(Page page);
         Task<Page> PopModalAsync();
     }
@@ -100,11 +98,6 @@ namespace Xamarin.Forms
 
         public IReadOnlyList<Page> NavigationStack => Host?.Stack ?? (IReadOnlyList<Page>)new Page[0];
         public IReadOnlyList<Page> ModalStack => Application.Current?.Modals ?? (IReadOnlyList<Page>)new Page[0];
-
-        public Task PushAsync(Page page) =>
-            (Host ?? throw new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.")).PushAsync(page);
-
-        public Task<Page> PopAsync() => Host?.PopAsync() ?? Task.FromResult<Page>(null);
 
         public Task PushModalAsync(Page page)
         {
@@ -184,8 +177,6 @@ namespace Xamarin.Forms
         internal readonly List<Page> Stack = new List<Page>();
 
         public NavigationPage() { }
-
-        public NavigationPage(Page root) { PushAsync(root); }
 
         internal event EventHandler<NavigationEventArgs> Popped;
 

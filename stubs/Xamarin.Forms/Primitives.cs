@@ -55,8 +55,6 @@ namespace Xamarin.Forms
 
         static double Clamp(double v) => Math.Max(0, Math.Min(1, v));
 
-        public static bool operator ==(Color a, Color b) => a.Equals(b);
-        public static bool operator !=(Color a, Color b) => !a.Equals(b);
         public override bool Equals(object obj) => obj is Color c && c.R == R && c.G == G && c.B == B && c.A == A && c._isDefault == _isDefault;
         public override int GetHashCode() => HashCode.Combine(R, G, B, A, _isDefault);
 
@@ -65,39 +63,22 @@ namespace Xamarin.Forms
 
     public struct Thickness
     {
-        public Thickness(double uniformSize) : this(uniformSize, uniformSize, uniformSize, uniformSize) { }
-        public Thickness(double horizontalSize, double verticalSize) : this(horizontalSize, verticalSize, horizontalSize, verticalSize) { }
         public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
 
         public double Left { get; set; }
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-
-        public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
     }
 
-    internal enum LayoutAlignment { Start, Center, End, Fill }
-
+    // Nothing is laid out here, so the options carry no alignment.
     public struct LayoutOptions
     {
-        internal LayoutOptions(LayoutAlignment alignment, bool expands) { Alignment = alignment; Expands = expands; }
-
-        internal LayoutAlignment Alignment { get; set; }
-        internal bool Expands { get; set; }
-
-        public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
-        public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
-        public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
-        public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
-        public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
-        public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
-        public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
+        public static readonly LayoutOptions Start, Center, End, Fill, StartAndExpand, CenterAndExpand, FillAndExpand;
     }
 
     public struct GridLength
     {
-        public GridLength(double value) : this(value, GridUnitType.Absolute) { }
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
 
         public double Value { get; }
@@ -105,8 +86,6 @@ namespace Xamarin.Forms
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
         internal static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
-
-        public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
     }
 
     public struct Point

@@ -84,16 +84,6 @@ namespace Xamarin.Forms
         }
     }
 
-    internal sealed class Trigger : TriggerBase
-    {
-        readonly PropertyCondition _condition = new PropertyCondition();
-
-        internal Trigger(Type targetType) : base(targetType) { Conds.Add(_condition); }
-
-        public BindableProperty Property { get => _condition.Property; set => _condition.Property = value; }
-        public object Value { get => _condition.Value; set => _condition.Value = value; }
-    }
-
     public sealed class DataTrigger : TriggerBase
     {
         readonly BindingCondition _condition = new BindingCondition();
@@ -142,15 +132,6 @@ namespace Xamarin.Forms
         public object Value { get; set; }
 
         internal override BindingBase BindingFor(BindableObject target) => Binding;
-        internal override object Expected => Value;
-    }
-
-    internal sealed class PropertyCondition : Condition
-    {
-        public BindableProperty Property { get; set; }
-        public object Value { get; set; }
-
-        internal override BindingBase BindingFor(BindableObject target) => new Binding { Path = Property.PropertyName, Source = target };
         internal override object Expected => Value;
     }
 
