@@ -92,8 +92,9 @@ namespace Xamarin.Forms.Platform.Android {
                     Log("an alert is open: 'answer' it or go 'back'");
                     break;
                 case "tap": {
-                    var element = Find(Unquote(rest));
-                    if (element != null && ImageOf(element) == Unquote(rest) && NativeTree.Get(element)?.Control is TextView field) TouchDrawable(field);
+                    var key = Unquote(rest);
+                    var element = Find(key);
+                    if (element != null && ImageOf(element) == key && NativeTree.Get(element)?.Control is TextView field) TouchDrawable(field);
                     else Touch(element);
                     break;
                 }
@@ -239,8 +240,11 @@ namespace Xamarin.Forms.Platform.Android {
 
         // The touches
 
+        // The elements a touch can reach, in tree order.
+        static IEnumerable<Element> OnScreen() => Visible(TopPage() ?? (Element)Application.Current, 0).Select(v => v.element);
+
         static Element Find(string key) {
-            var visible = Visible(TopPage() ?? (Element)Application.Current, 0).Select(v => v.element).ToList();
+            var visible = OnScreen().ToList();
             bool Match(string s, StringComparison c) => s != null && s.Equals(key, c);
             var found = new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase }
                 .Select(c => visible.FirstOrDefault(e => Match(NameOf(e), c) || Match(TextOf(e), c) || Match(ImageOf(e), c)
@@ -282,8 +286,7 @@ namespace Xamarin.Forms.Platform.Android {
 
         // The keyboard's return key on the entry that has the focus.
         static void Enter() {
-            var entry = Visible(TopPage() ?? (Element)Application.Current, 0).Select(v => v.element).OfType<Entry>()
-                .FirstOrDefault(e => NativeTree.Get(e)?.Control?.IsFocused == true);
+            var entry = OnScreen().OfType<Entry>().FirstOrDefault(e => NativeTree.Get(e)?.Control?.IsFocused == true);
             if (entry == null) Log("no entry has the focus");
             else entry.SendCompleted();
         }
