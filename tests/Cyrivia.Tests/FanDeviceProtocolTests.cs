@@ -144,6 +144,15 @@ namespace Cyrivia.Tests
         }
 
         [Fact]
+        public void SetState_ScheduledModes_WithoutAValidStatus_AddNoMode()
+        {
+            Assert.Empty(_device.SetState(State(0, 1, 90)));
+            _device.SetStatus(new byte[18]);
+            Assert.Null(_device.Status);
+            Assert.Empty(_device.SetState(State(0, 2, 600)));
+        }
+
+        [Fact]
         public void SetState_RejectsWrongLengthPowerOrModeValue_AndZeroTime()
         {
             _device.SetStatus(Status((17, 10)));

@@ -148,9 +148,7 @@ namespace Cyrivia.Views
 
         void DropDownDeviceListExpandStateChanged(object sender, bool isExpanded)
         {
-            if (isExpanded) {
-                ViewModel.DeviceList.ListenToDevices(isExpanded);
-            }
+            ViewModel.DeviceList.ListenToDevices(isExpanded);
         }
 
         void OscillationSpeedCheckBoxClicked(object sender, EventArgs e)

@@ -38,7 +38,7 @@ namespace Cyrivia.Effects
         {
             var command = GetCommand(element);
 
-            if (command != null && command.CanExecute(null))
+            if (command != null && command.CanExecute(GetCommandParameter(element)))
             {
                 var parameter = GetCommandParameter(element);
                 command?.Execute(parameter);

@@ -35,7 +35,8 @@ namespace Cyrivia.Effects
         public void OnAttached(Element element)
         {
             _element = element;
-            SubscribeToSizeChanged(true);
+            if ((object)_brush != null)
+                SubscribeToSizeChanged(true);
         }
 
         public void OnDetached()

@@ -163,10 +163,10 @@ namespace Cyrivia.Models
 		public List<string> SetStatus(byte[] status)
 		{
 			List<string> properties = new List<string>();
-			Status = status;
 
 			if (status == null || status.Length != 19)
 				return properties;
+			Status = status;
 
 			int speed = status[1];
 			if (speed != (int)Speed.Value)
@@ -302,7 +302,7 @@ namespace Cyrivia.Models
 							startTime = startTime.AddSeconds(60 - startTime.Second);
 						}
 						var startMode = new ScheduledStartMode(startTime, Speed);
-						var scheduleStartTime = Status[16] << 8 | Status[15];
+						var scheduleStartTime = Status == null ? 0 : Status[16] << 8 | Status[15];
 						AutomaticMode knownStartMode = ActiveModes?.Where(m => m.Mode == DeviceMode.ScheduledStart).FirstOrDefault();
 						if (knownStartMode == null && scheduleStartTime > 0) // Unknown state.
 						{
@@ -311,7 +311,7 @@ namespace Cyrivia.Models
 						}
 						break;
 					case DeviceMode.ScheduledStop:
-						var scheduledStopTime = Status[18] << 8 | Status[17];
+						var scheduledStopTime = Status == null ? 0 : Status[18] << 8 | Status[17];
 						var stopMode = new ScheduledStopMode(TimeSpan.FromSeconds(time), DateTime.Now, false);
 						AutomaticMode stopMod = ActiveModes?.Where(m => m.Mode == DeviceMode.ScheduledStop).FirstOrDefault();
 						if (stopMod == null)

@@ -30,7 +30,7 @@ namespace Cyrivia.Models
 		private void SetValueWithCoercing(double newValue)
 		{
 			// No change.
-			if (newValue == _value)
+			if (newValue == _value && newValue >= Min)
 				return;
 
 			if (newValue < Min)

@@ -86,7 +86,7 @@ namespace Cyrivia.Models
 
         public override int GetHashCode()
         {
-            return 539060726 + EqualityComparer<string>.Default.GetHashCode(Name);
+            return Address.Aggregate(539060726, (hash, b) => hash * -1521134295 + b);
         }
 
         public static double MinTemperature = 15.0;

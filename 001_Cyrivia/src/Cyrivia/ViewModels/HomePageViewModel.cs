@@ -70,7 +70,7 @@ namespace Cyrivia.ViewModels
 
         private void CheckIfDeviceIsConnectedAndExecute(Action a)
         {
-            if (CurrDevice?.Device.IsConnected == true)
+            if (CurrDevice?.Device?.IsConnected == true)
             {
                 a();
                 return;
@@ -108,7 +108,7 @@ namespace Cyrivia.ViewModels
                 case NavigationMode.Back:
                 {
                     // Restore device state from device service
-                    var device = _fanService.GetDevice(CurrDevice.Device.DeviceId);
+                    var device = _fanService.GetDevice(CurrDevice.Device?.DeviceId);
                     if (device == null)
                         device = DeviceList.Devices.FirstOrDefault();
                     SetCurrentDevice(device?.DeviceId);

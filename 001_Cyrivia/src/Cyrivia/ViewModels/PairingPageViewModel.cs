@@ -59,7 +59,8 @@ namespace Cyrivia.ViewModels
 
         public void OnResume()
         {
-            StartScan();
+            if (!IsConnected)
+                StartScan();
         }
 
         private void StartScan()

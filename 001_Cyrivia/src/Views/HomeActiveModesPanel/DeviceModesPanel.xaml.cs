@@ -101,6 +101,7 @@ namespace Cyrivia.Views
             }
             else if (activeModeView != null)
             {
+                ((IInitializationAware) activeModeView.BindingContext).Unitialize();
                 _panelFanModes.Children.Remove(activeModeView);
             }
         }

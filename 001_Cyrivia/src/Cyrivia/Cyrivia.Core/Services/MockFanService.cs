@@ -405,8 +405,8 @@ namespace Cyrivia.Services
                          DateTime.Now)
 
             {
-                TempSensorA = new TemperatureSensor("2CDE", 26.0) { Rssi = 75 },
-                TempSensorB = new TemperatureSensor("3CFE", 24.0) { Rssi = 75 }
+                TempSensorA = tempSensors[0],
+                TempSensorB = tempSensors[1]
             };
             device.SetConnectionState(connectionState);
 
@@ -418,8 +418,9 @@ namespace Cyrivia.Services
             return new[]
             {
                 new TemperatureSensor("Temp Sensor 1", TemperatureSensor.MaxTemperature) { Rssi = 20 },
-                new TemperatureSensor("Temp Sensor 2", TemperatureSensor.MaxTemperature - 6) { Rssi = 10 }
-            };
+                new TemperatureSensor("Temp Sensor 2", TemperatureSensor.MaxTemperature - 6) { Rssi = 10 },
+                new TemperatureSensor("Temp Sensor 3", TemperatureSensor.MinTemperature) { Rssi = 5 }
+            }.Take(count).ToList();
         }
 
         private void RaiseDeviceChanged(FanDevice device)

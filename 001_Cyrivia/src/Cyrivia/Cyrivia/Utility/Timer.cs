@@ -52,7 +52,9 @@ namespace Cyrivia.Utility
 
         private void TimerElapsed(object sender, ElapsedEventArgs e)
         {
-            Elapsed?.Invoke(this, _isCountdown ? StopsIn - _stopwatch.Elapsed : _stopwatch.Elapsed);
+            var stopwatch = _stopwatch;
+            if (stopwatch == null) return;
+            Elapsed?.Invoke(this, _isCountdown ? StopsIn - stopwatch.Elapsed : stopwatch.Elapsed);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace Cyrivia.ViewModels
 
             if (Device.TempMode == TempMode.Fahrenheit) value /= 1.8;
 
-            await _fanService.SetTargetDelta(Device.DeviceId, (int)value);
+            await _fanService.SetTargetDelta(Device.DeviceId, (int)Math.Round(value));
         }
 
         private void RenameDevice()

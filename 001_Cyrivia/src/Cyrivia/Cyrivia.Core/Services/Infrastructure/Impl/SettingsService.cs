@@ -23,7 +23,7 @@ namespace Cyrivia.Services.Infrastructure.Impl
             }
             else
             {
-                AddOrUpdateValue(key, value);
+                Preferences.Set(key, JsonConvert.SerializeObject(value));
             }
         }
 
@@ -51,7 +51,7 @@ namespace Cyrivia.Services.Infrastructure.Impl
                 return defaultValue;
             }
 
-            return GetValueOrDefault(key, default(T));
+            return Contains(key) ? JsonConvert.DeserializeObject<T>(Preferences.Get(key, null)) : defaultValue;
         }
 
         public void Remove(string key)

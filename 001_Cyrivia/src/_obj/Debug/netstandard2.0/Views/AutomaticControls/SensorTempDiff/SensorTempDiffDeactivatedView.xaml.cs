@@ -7,6 +7,7 @@ namespace Cyrivia.Views {
 
     [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/AutomaticControls/SensorTempDiff/SensorTempDiffDeactivatedView.xaml")]
     public partial class SensorTempDiffDeactivatedView : Grid {
+        private SensorTempDiffActivatedViewModel _vm;
 
         public SensorTempDiffDeactivatedView() {
             this.InitializeComponent();
@@ -15,8 +16,12 @@ namespace Cyrivia.Views {
         protected override void OnBindingContextChanged() {
             base.OnBindingContextChanged();
 
-            if (this.BindingContext is SensorTempDiffActivatedViewModel vm) {
-                vm.PropertyChanged += Vm_PropertyChanged;
+            if (_vm != null) {
+                _vm.PropertyChanged -= Vm_PropertyChanged;
+            }
+            _vm = this.BindingContext as SensorTempDiffActivatedViewModel;
+            if (_vm != null) {
+                _vm.PropertyChanged += Vm_PropertyChanged;
             }
         }
 
