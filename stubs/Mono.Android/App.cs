@@ -34,6 +34,7 @@ namespace Android.App {
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnRestart() { }
+        protected virtual void OnDestroy() { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
 
         internal void Create(Bundle b) => OnCreate(b);

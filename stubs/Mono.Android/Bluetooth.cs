@@ -273,10 +273,6 @@ namespace Android.Bluetooth {
 
         public bool RequestMtu(int mtu) => Operation(() => callback.OnMtuChanged(this, Math.Min(mtu, 517), GattStatus.Success));
 
-        // No reliable write is ever begun; like Android, the request is refused while another operation is in flight.
-        public bool ExecuteReliableWrite() =>
-            !busy && Operation(() => callback.OnReliableWriteCompleted(this, GattStatus.Success));
-
         public void Close() {
             closed = true;
             if (Drop()) Peripheral.OnDisconnected();

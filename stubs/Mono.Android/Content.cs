@@ -24,6 +24,10 @@ namespace Android.Content {
             return null;
         }
 
+        public void UnregisterReceiver(BroadcastReceiver receiver) {
+            lock (Receivers) Receivers.RemoveAll(r => r.receiver == receiver);
+        }
+
         internal static void Broadcast(Intent intent) {
             List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> matching;
             lock (Receivers) matching = Receivers.Where(r => r.filter.Actions.Contains(intent.Action)).ToList();

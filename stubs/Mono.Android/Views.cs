@@ -15,7 +15,7 @@ namespace Android.Views {
 
         public Context Context { get; }
         public bool LongClickable { get; set; }
-        public int Right { get; internal set; }
+        public int Width { get; internal set; }
         public bool IsFocused { get; private set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
@@ -73,9 +73,10 @@ namespace Android.Views {
     public enum MotionEventActions { Down = 0, Up = 1 }
 
     public sealed class MotionEvent : Java.Lang.Object {
-        internal MotionEvent(MotionEventActions action, float rawX) { Action = action; RawX = rawX; }
+        readonly float x;
+        internal MotionEvent(MotionEventActions action, float x) { Action = action; this.x = x; }
         public MotionEventActions Action { get; }
-        public float RawX { get; }
+        public float GetX() => x;
     }
 
     public class LayoutInflater : Java.Lang.Object {

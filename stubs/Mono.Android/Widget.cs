@@ -50,7 +50,7 @@ namespace Android.Widget {
             }
         }
 
-        internal Drawable[] CompoundDrawables => compound;
+        public Drawable[] GetCompoundDrawables() => (Drawable[])compound.Clone();
 
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) {
             compound[0] = left; compound[1] = top; compound[2] = right; compound[3] = bottom;

@@ -217,7 +217,7 @@ namespace Xamarin.Forms.Platform.Android {
 
         // An image's source, or the drawable a text field shows beside its text (the entry's clear button).
         static string ImageOf(Element element) => ((element as Image)?.Source ?? (element as ImageButton)?.Source) is FileImageSource f ? f.File
-            : (NativeTree.Get(element)?.Control as TextView)?.CompoundDrawables.OfType<ResourceDrawable>().FirstOrDefault()?.Name;
+            : (NativeTree.Get(element)?.Control as TextView)?.GetCompoundDrawables().OfType<ResourceDrawable>().FirstOrDefault()?.Name;
 
         static string StateOf(Element element) {
             if (Is(element, "ToggleImageButton")) return (bool)Property(element, "IsChecked") ? "checked" : "unchecked";
@@ -280,8 +280,8 @@ namespace Xamarin.Forms.Platform.Android {
 
         // A touch on a text field's drawable, which sits at its right edge: down, then up, to the field's touch listeners.
         static void TouchDrawable(TextView field) {
-            field.DispatchTouch(new MotionEvent(MotionEventActions.Down, field.Right));
-            field.DispatchTouch(new MotionEvent(MotionEventActions.Up, field.Right));
+            field.DispatchTouch(new MotionEvent(MotionEventActions.Down, field.Width));
+            field.DispatchTouch(new MotionEvent(MotionEventActions.Up, field.Width));
         }
 
         // The keyboard's return key on the entry that has the focus.
@@ -318,6 +318,14 @@ namespace Xamarin.Forms.Platform.Android {
                     return;
                 }
                 control = null;
+            }
+            // A time picker's wheels turn to that time as a user turns them: the hour, then the minute.
+            var wheels = (control as ViewGroup)?.Children.OfType<global::Android.Widget.TimePicker>().FirstOrDefault();
+            if (wheels != null && property.Equals("DateTime", StringComparison.OrdinalIgnoreCase)) {
+                var time = DateTime.Parse(value, CultureInfo.InvariantCulture);
+                wheels.Hour = time.Hour;
+                wheels.Minute = time.Minute;
+                return;
             }
             const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase;
             object target = control;

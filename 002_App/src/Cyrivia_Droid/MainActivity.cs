@@ -56,6 +56,11 @@ namespace Cyrivia.Droid {
         protected override void OnPause() {
             base.OnPause();
         }
+
+        protected override void OnDestroy() {
+            UnregisterReceiver(receiver);
+            base.OnDestroy();
+        }
     }
 
     internal class LinkerPleaseInclude {

@@ -54,9 +54,11 @@ namespace Cyrivia.Services
         private Dictionary<string, TaskCompletionSource<bool>> _discoverServices = new Dictionary<string, TaskCompletionSource<bool>>();
         private Dictionary<string, TaskCompletionSource<bool>> _characteristicRead = new Dictionary<string, TaskCompletionSource<bool>>();
         private Dictionary<string, TaskCompletionSource<bool>> _decriptorWrite = new Dictionary<string, TaskCompletionSource<bool>>();
+        private Dictionary<string, TaskCompletionSource<bool>> _characteristicWrite = new Dictionary<string, TaskCompletionSource<bool>>();
         private TaskCompletionSource<bool> _pairTask;
         private static TimeSpan TIMEOUT_COMMAND = System.TimeSpan.FromSeconds(5);
         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);
+        private int _devicesVersion;
         private FirmwareUpdate _updateFirmware = new FirmwareUpdate();
         private IProgressDialog _dialog;
         private bool _isUploading = false;
@@ -200,6 +202,7 @@ namespace Cyrivia.Services
                                     }
                                     else
                                     {
+                                        gatt.Close();
                                         newDevice.NativeObject = null;
                                         _fanDevices.Remove(newDevice);
                                         // failed to complete device details - just return not found
@@ -230,7 +233,7 @@ namespace Cyrivia.Services
                     case ProfileState.Disconnected:
                         if (thisDevice != null)
                         {
-                            (thisDevice.NativeObject as BluetoothGatt).Close();
+                            (thisDevice.NativeObject as BluetoothGatt)?.Close();
                             await SetConnectionState(thisDevice, ConnectionState.Disconnected);
                             thisDevice.NativeObject = null;
                         }
@@ -257,6 +260,13 @@ namespace Cyrivia.Services
         }
         private void OnCharacteristicWrite(string address, Java.Util.UUID uuid, GattStatus status)
         {
+            CrossCurrentActivity.Current.Activity.RunOnUiThread(() =>
+            {
+                if (_characteristicWrite.ContainsKey(address))
+                {
+                    _characteristicWrite[address]?.TrySetResult(status == GattStatus.Success);
+                }
+            });
         }
 
         private void OnCharacteristicRead(string address, Java.Util.UUID id, byte[] value, GattStatus status)
@@ -433,7 +443,7 @@ namespace Cyrivia.Services
                 _characteristicRead.Add(gatt.Device.Address, characteristicRead);
                 gatt.ReadCharacteristic(control);
                 await Task.WhenAny(characteristicRead.Task, Task.Delay(TIMEOUT_COMMAND));
-                if (!characteristicRead.Task.IsCompletedSuccessfully)
+                if (!characteristicRead.Task.IsCompletedSuccessfully || !characteristicRead.Task.Result)
                 {
                     return false;
                 }
@@ -442,7 +452,7 @@ namespace Cyrivia.Services
                 _characteristicRead.Add(gatt.Device.Address, characteristicRead);
                 gatt.ReadCharacteristic(state);
                 await Task.WhenAny(characteristicRead.Task, Task.Delay(TIMEOUT_COMMAND));
-                if (!characteristicRead.Task.IsCompletedSuccessfully)
+                if (!characteristicRead.Task.IsCompletedSuccessfully || !characteristicRead.Task.Result)
                 {
                     return false;
                 }
@@ -451,7 +461,7 @@ namespace Cyrivia.Services
                 _characteristicRead.Add(gatt.Device.Address, characteristicRead);
                 gatt.ReadCharacteristic(sensors);
                 await Task.WhenAny(characteristicRead.Task, Task.Delay(TIMEOUT_COMMAND));
-                if (!characteristicRead.Task.IsCompletedSuccessfully)
+                if (!characteristicRead.Task.IsCompletedSuccessfully || !characteristicRead.Task.Result)
                 {
                     return false;
                 }
@@ -461,7 +471,7 @@ namespace Cyrivia.Services
                 _characteristicRead.Add(gatt.Device.Address, characteristicRead);
                 gatt.ReadCharacteristic(firmwareRevison);
                 await Task.WhenAny(characteristicRead.Task, Task.Delay(TIMEOUT_COMMAND));
-                if (!characteristicRead.Task.IsCompletedSuccessfully)
+                if (!characteristicRead.Task.IsCompletedSuccessfully || !characteristicRead.Task.Result)
                 {
                     return false;
                 }
@@ -709,7 +719,7 @@ namespace Cyrivia.Services
                 return false;
 
             var device = _fanDevices.Where(d => d.DeviceId == deviceId).FirstOrDefault();
-            if (device == null)
+            if (device == null || device.ConnectionState != ConnectionState.Connected || device.Status == null || device.NativeObject == null)
                 return false;
 
             if (mode.Mode == DeviceMode.TemperatureDifferential)
@@ -1041,24 +1051,32 @@ namespace Cyrivia.Services
 
         private void RaiseDeviceChanged(FanDevice device, IList<string> properties)
         {
+            var devices = JsonConvert.SerializeObject(_fanDevices);
+            var version = ++_devicesVersion;
             Task.Run(async () =>
             {
                 await semaphoreSlim.WaitAsync();
-                Preferences.Set("fanDevicesKey", JsonConvert.SerializeObject(_fanDevices));
+                if (version == _devicesVersion)
+                    Preferences.Set("fanDevicesKey", devices);
                 semaphoreSlim.Release();
             });
             _ea.GetEvent<DeviceChangedEvent>().Publish(new DeviceEventArgs(device.DeviceId, properties));
         }
-        public Task<bool> WriteValue(BluetoothGatt peripheral, Java.Util.UUID service, Java.Util.UUID characteristic, byte[] value)
+        public async Task<bool> WriteValue(BluetoothGatt peripheral, Java.Util.UUID service, Java.Util.UUID characteristic, byte[] value)
         {
             var c = peripheral.Services?.Where(s => s.Uuid.Equals(service)).FirstOrDefault()?.Characteristics?.Where(ch => ch.Uuid.Equals(characteristic)).FirstOrDefault();
             if (c == null)
-                return Task.FromResult(false);
+                return false;
 
             c.SetValue(value);
-            peripheral.WriteCharacteristic(c);
-            peripheral.ExecuteReliableWrite();
-            return Task.FromResult(true);
+            if (!peripheral.WriteCharacteristic(c))
+                return false;
+
+            var characteristicWrite = new TaskCompletionSource<bool>();
+            _characteristicWrite.Remove(peripheral.Device.Address);
+            _characteristicWrite.Add(peripheral.Device.Address, characteristicWrite);
+            await Task.WhenAny(characteristicWrite.Task, Task.Delay(TIMEOUT_COMMAND));
+            return characteristicWrite.Task.IsCompleted && characteristicWrite.Task.Result;
         }
 
         public async Task<bool> VerifyUpdateFirmware(FanDevice fan)
@@ -1068,7 +1086,7 @@ namespace Cyrivia.Services
 
             var device = fan.NativeObject as BluetoothGatt;
             // update firmware!
-            var service = device.Services.Where(s => s.Uuid.Equals(DFUSERVICE)).FirstOrDefault();
+            var service = device?.Services.Where(s => s.Uuid.Equals(DFUSERVICE)).FirstOrDefault();
             var button = service?.Characteristics.Where(c => c.Uuid.Equals(BUTTONLESSWITHOUTBONDS)).FirstOrDefault();
             if (button == null)
                 return false;
@@ -1123,6 +1141,7 @@ namespace Cyrivia.Services
                 }
                 catch
                 {
+                    await _dialogService.DisplayAlertAsync(Properties.Resources.ErrorMsgBoxTitle, Properties.Resources.FirmwareUpdateFailed, Properties.Resources.OKBtn);
                 }
                 finally
                 {

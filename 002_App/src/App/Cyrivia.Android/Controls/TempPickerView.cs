@@ -13,6 +13,7 @@ namespace Cyrivia.Droid.Controls
             get => MinValue;
             set
             {
+                SetDisplayedValues(null);
                 MinValue = (int)value;
                 OnTempModeChanged(TempMode);
             }
@@ -23,6 +24,7 @@ namespace Cyrivia.Droid.Controls
             get => MaxValue;
             set
             {
+                SetDisplayedValues(null);
                 MaxValue = (int)value;
                 OnTempModeChanged(TempMode);
             }
@@ -49,7 +51,7 @@ namespace Cyrivia.Droid.Controls
 
         void OnTempModeChanged(TempMode tempMode)
         {
-            if (MinValue == 0 || MaxValue == 0)
+            if (MinValue == 0 && MaxValue == 0)
             {
                 return;
             }

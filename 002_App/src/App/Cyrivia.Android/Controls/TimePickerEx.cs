@@ -8,6 +8,7 @@ namespace Cyrivia.Droid.Controls
     public class TimePickerEx : TimePicker
     {
         private DateTime _dateTime;
+        private bool _settingTime;
 
         public event EventHandler DateTimeChanged;
 
@@ -19,8 +20,10 @@ namespace Cyrivia.Droid.Controls
                 if (value != _dateTime)
                 {
                     _dateTime = value;
+                    _settingTime = true;
                     Hour = value.Hour;
                     Minute = value.Minute;
+                    _settingTime = false;
                 }
             }
         }
@@ -32,6 +35,8 @@ namespace Cyrivia.Droid.Controls
 
         private void TimePickerTimeChanged(object sender, TimeChangedEventArgs e)
         {
+            if (_settingTime)
+                return;
             DateTime = new DateTime(_dateTime.Year, _dateTime.Month, _dateTime.Day, e.HourOfDay, e.Minute, 0);
             DateTimeChanged?.Invoke(this, EventArgs.Empty);
         }

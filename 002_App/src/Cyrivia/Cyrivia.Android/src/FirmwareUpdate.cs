@@ -380,6 +380,10 @@ namespace Cyrivia.Droid.Services
                                Task.Delay(TIMEOUT_COMMAND));
 
             var value = _control.GetValue();
+            if (!(_executed.Task.IsCompleted && _executed.Task.Result) || value == null || value.Length < 15 || value[2] != 0x01)
+            {
+                throw new Exception("Cannot select object");
+            }
 
             info.maxSize = (int)BitConverter.ToUInt32(value, 3);
             info.offset = (int)BitConverter.ToUInt32(value, 7);
@@ -465,7 +469,15 @@ namespace Cyrivia.Droid.Services
                     }
 
                     _packet.SetValue(pending);
-                    Device.WriteCharacteristic(_packet);
+                    var attempt = 1;
+                    while (!Device.WriteCharacteristic(_packet))
+                    {
+                        if (attempt++ >= MaxRetries)
+                        {
+                            throw new Exception("Cannot write packet");
+                        }
+                        await Task.Delay(30);
+                    }
 
                     await Task.Delay(30);
 
@@ -475,8 +487,9 @@ namespace Cyrivia.Droid.Services
                     crc.Update(pending);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                throw new Exception("Cannot send data", e);
             }
 
             return bytesWritten;
@@ -553,6 +566,13 @@ namespace Cyrivia.Droid.Services
             var objectSize = info.maxSize;
 
             var crc = new CRC32();
+            if (info.offset > 0)
+            {
+                var sent = new byte[info.offset];
+                file.Seek(0, SeekOrigin.Begin);
+                file.Read(sent, 0, sent.Length);
+                crc.Update(sent);
+            }
 
             var objectCount = (int)(firmwareSize - info.offset);
             objectCount = Math.Min(objectCount, objectSize);
@@ -583,6 +603,10 @@ namespace Cyrivia.Droid.Services
                     }
 
                     var r = await TransferData(crc, file, objectOffset, endOffset);
+                    if (r <= 0)
+                    {
+                        break;
+                    }
 
                     var availableToWrite = r;
                     objectOffset += availableToWrite;

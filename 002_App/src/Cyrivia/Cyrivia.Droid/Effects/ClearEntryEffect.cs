@@ -27,6 +27,7 @@ namespace Cyrivia.Droid.Effects
         {
             EditText.Touch -= Touched;
             EditText.FocusChange -= FocusChange;
+            EditText.AfterTextChanged -= AfterTextChanged;
         }
 
         private void FocusChange(object sender, AView.FocusChangeEventArgs e)
@@ -56,8 +57,8 @@ namespace Cyrivia.Droid.Effects
         private void Touched(object sender, AView.TouchEventArgs e)
         {
             var v = e.Event;
-            var start = EditText.Right - EditText.CompoundPaddingRight;
-            if (v.Action == Android.Views.MotionEventActions.Up && v.RawX >= start)
+            var start = EditText.Width - EditText.CompoundPaddingRight;
+            if (v.Action == Android.Views.MotionEventActions.Up && EditText.GetCompoundDrawables()[2] != null && v.GetX() >= start)
             {
                 EditText.Text = null;
             }
