@@ -31,6 +31,18 @@ namespace Cyrivia.Tests
             Assert.DoesNotContain("timerPowerOff", app.Do("back"));
         }
 
+        // The fan disconnects while its timers page is open: setting the power-off timer leaves it unset.
+        [Fact]
+        public void PowerOffIsNotSetForADisconnectedFan()
+        {
+            var app = new AppSession();
+            app.Pair("Lounge");
+            app.Do("tap _imgBtnShowTimerSettings", "swipe _carouselView left", "bt off", "wait 1");
+            Assert.DoesNotContain("[error]", app.Do("tap Set power-off"));
+            Assert.DoesNotContain("[error]", app.Do("wait 1"));
+            Assert.Contains("Set power-off", app.Screen);
+        }
+
         [Fact]
         public void PowerOnIsRefusedWhilePowerOffRuns()
         {
