@@ -58,7 +58,6 @@ namespace Cyrivia.Services
         private TaskCompletionSource<bool> _pairTask;
         private static TimeSpan TIMEOUT_COMMAND = System.TimeSpan.FromSeconds(5);
         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);
-        private int _devicesVersion;
         private FirmwareUpdate _updateFirmware = new FirmwareUpdate();
         private IProgressDialog _dialog;
         private bool _isUploading = false;
@@ -1051,13 +1050,12 @@ namespace Cyrivia.Services
 
         private void RaiseDeviceChanged(FanDevice device, IList<string> properties)
         {
-            var devices = JsonConvert.SerializeObject(_fanDevices);
-            var version = ++_devicesVersion;
             Task.Run(async () =>
             {
                 await semaphoreSlim.WaitAsync();
-                if (version == _devicesVersion)
-                    Preferences.Set("fanDevicesKey", devices);
+                var devices = new TaskCompletionSource<string>();
+                CrossCurrentActivity.Current.Activity.RunOnUiThread(() => devices.SetResult(JsonConvert.SerializeObject(_fanDevices)));
+                Preferences.Set("fanDevicesKey", await devices.Task);
                 semaphoreSlim.Release();
             });
             _ea.GetEvent<DeviceChangedEvent>().Publish(new DeviceEventArgs(device.DeviceId, properties));
