@@ -322,7 +322,7 @@ namespace Xamarin.Forms.Platform.Android {
             // A time picker's wheels turn to that time as a user turns them: the hour, then the minute.
             var wheels = (control as ViewGroup)?.Children.OfType<global::Android.Widget.TimePicker>().FirstOrDefault();
             if (wheels != null && property.Equals("DateTime", StringComparison.OrdinalIgnoreCase)) {
-                var time = DateTime.Parse(value, CultureInfo.InvariantCulture);
+                var time = (DateTime)Xaml.TypeConversion.ConvertTo(value, typeof(DateTime));
                 wheels.Hour = time.Hour;
                 wheels.Minute = time.Minute;
                 return;
