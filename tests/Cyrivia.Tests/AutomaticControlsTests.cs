@@ -13,7 +13,12 @@ namespace Cyrivia.Tests
             app.Pair("Lounge");
             app.Do("tap settings", "tap Connected sensors", "tap Sensor A");
             app.WaitFor("W Sensor A131");
-            app.Do("tap W Sensor A131", "tap Sensor B", "tap W Sensor A132", "back", "back");
+            // Each pick goes back once the fan has answered the write.
+            app.Do("tap W Sensor A131");
+            app.WaitFor("== ConnectedSensorsPage");
+            app.Do("tap Sensor B", "tap W Sensor A132");
+            app.WaitFor("== ConnectedSensorsPage");
+            app.Do("back", "back");
             app.WaitFor("== HomePage");
             return app;
         }
