@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Cyrivia.Tests
 {
-    // Starts the app in-process through the host, as `dotnet run --project 002_App` does, in a data folder of its own,
+    // Starts the app in-process through the host, as `dotnet run --project Cyrivia.Droid` does, in a data folder of its own,
     // and touches it with the host's commands.
     public sealed class AppSession
     {
