@@ -94,10 +94,10 @@ namespace Cyrivia.Controls
             {
                 var newBounds = _carouselViewsHost.Bounds;
                 newBounds.X = x;
-                _carouselViewsHost.LayoutTo(newBounds, (UInt32)250);
+                _carouselViewsHost.LayoutTo(newBounds, 250);
             }, _carouselViewsHost.Bounds.X, -nextSelItemIndex * _carouselViewsHostScrollView.Width, easing: Easing.CubicInOut);
 
-            anim.Commit(this, "ScrollAnimation", length: (UInt32)250);
+            anim.Commit(this, "ScrollAnimation", length: 250);
 
             SelectedItemIndex = nextSelItemIndex;
         }
@@ -124,7 +124,7 @@ namespace Cyrivia.Controls
             grid.Children.Add(newItem);
             SetCarouselItemsHostSize();
 
-            if ((Int32)SelectedItemIndexProperty.DefaultValue == (Int32)SelectedItemIndex)
+            if ((Int32)SelectedItemIndexProperty.DefaultValue == SelectedItemIndex)
             {
                 SelectedItemIndex = 0;
             }
@@ -164,7 +164,7 @@ namespace Cyrivia.Controls
 
             var newBounds = new Rectangle(-SelectedItemIndex * _carouselViewsHostScrollView.Width, 0, _carouselViewsHostScrollView.Width * Items.Count(), _carouselViewsHostScrollView.Height);
 
-            _carouselViewsHost.LayoutTo(newBounds, (UInt32)250);
+            _carouselViewsHost.LayoutTo(newBounds, 250);
         }
 
         Layout<View> _carouselViewsHost;

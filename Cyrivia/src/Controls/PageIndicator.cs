@@ -118,8 +118,8 @@ namespace Cyrivia.Controls
             _itemLayout.Children.Clear();
             for (var i = 0; i < ItemCount; ++i)
             {
-                var itemTemp = selIndex == i ? selTemplate : template;
-                _itemLayout.Children.Add((View)itemTemp.CreateContent());
+                var itemTemplate = selIndex == i ? selTemplate : template;
+                _itemLayout.Children.Add((View)itemTemplate.CreateContent());
             }
             _itemLayout.BatchCommit();
         }

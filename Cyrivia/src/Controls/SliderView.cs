@@ -164,20 +164,18 @@ namespace Cyrivia.Controls
         {
             get
             {
-                var progressBkgndView = (View)((View)RootView)?.FindByName("_progressBkgndView");
+                var progressBkgndView = (View)RootView?.FindByName("_progressBkgndView");
                 return progressBkgndView?.Height ?? -1;
             }
         }
 
-        protected View ProgressFillView => (View)((View)RootView)?.FindByName("_progressFillView");
-        protected View ThumbView =>        (View)((View)RootView)?.FindByName("_thumbView");
+        protected View ProgressFillView => (View)RootView?.FindByName("_progressFillView");
+        protected View ThumbView =>        (View)RootView?.FindByName("_thumbView");
 
 
         void ThumbViewPanned(object sender, PanUpdatedEventArgs e)
         {
             var bkgndHeight = ProgressBkgndViewHeight;
-            var fillView = ProgressFillView;
-            var thumbView = ThumbView;
 
             switch (e.StatusType)
             {
@@ -189,17 +187,16 @@ namespace Cyrivia.Controls
                     _totalY = IsDirectionReversed ? -e.TotalY : e.TotalY;
 
                     var curfillHeight = _fillHeightAtPanStart - _totalY;
-                    var viewHeight = bkgndHeight;
 
-                    if (curfillHeight > viewHeight)
-                        curfillHeight = viewHeight;
+                    if (curfillHeight > bkgndHeight)
+                        curfillHeight = bkgndHeight;
 
                     if (curfillHeight < 0)
                         curfillHeight = 0;
 
-                    var delta = Min + (Max - Min) * ((curfillHeight - MinOffset) / ((viewHeight - MinOffset)));
-                    delta = Math.Round(delta);
-                    Value = delta;
+                    var newValue = Min + (Max - Min) * ((curfillHeight - MinOffset) / ((bkgndHeight - MinOffset)));
+                    newValue = Math.Round(newValue);
+                    Value = newValue;
 
                     UpdateValueCommand?.Execute(Value);
                     break;
@@ -222,13 +219,10 @@ namespace Cyrivia.Controls
                 return;
 
             var progress = (Value - Min) / (Max - Min);
-            var full = (bkgndViewHeight - MinOffset) * progress + MinOffset;
+            var fillHeight = (bkgndViewHeight - MinOffset) * progress + MinOffset;
+            fillView.HeightRequest = Math.Min(fillHeight, bkgndViewHeight);
 
-            var fillHeight = full;
-            var viewHeight = bkgndViewHeight;
-            fillView.HeightRequest = Math.Min(fillHeight, viewHeight);
-
-            var thumbOffset = Math.Min((fillHeight - thumbView.HeightRequest / 2), viewHeight);
+            var thumbOffset = Math.Min((fillHeight - thumbView.HeightRequest / 2), bkgndViewHeight);
             thumbView.TranslationY = (IsDirectionReversed ? 1 : -1) * thumbOffset;
         }
 

@@ -19,10 +19,10 @@ namespace Cyrivia.Effects
             }
             else
             {
-                var returnBgEffect = view.Effects.FirstOrDefault(e => e is TEffect);
-                if (returnBgEffect != null)
+                var existingEffect = view.Effects.FirstOrDefault(e => e is TEffect);
+                if (existingEffect != null)
                 {
-                    view.Effects.Remove(returnBgEffect);
+                    view.Effects.Remove(existingEffect);
                 }
             }
         }

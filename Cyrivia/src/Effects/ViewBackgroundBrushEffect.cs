@@ -17,7 +17,7 @@ namespace Cyrivia.Effects
             get { return _brush; }
             set
             {
-                if ((object)_brush != (object)value)
+                if (_brush != value)
                 {
                     Brush oldValue = _brush;
                     _brush = value;
@@ -35,7 +35,7 @@ namespace Cyrivia.Effects
         public void OnAttached(Element element)
         {
             _element = element;
-            if ((object)_brush != null)
+            if (_brush != null)
                 SubscribeToSizeChanged(true);
         }
 
@@ -50,10 +50,10 @@ namespace Cyrivia.Effects
             if (_element == null)
                 return;
 
-            if ((object)oldBrush != null)
+            if (oldBrush != null)
                 SubscribeToSizeChanged(false);
 
-            if ((object)newBrush != null)
+            if (newBrush != null)
                 SubscribeToSizeChanged(true);
 
             RaisePropertyChanged();

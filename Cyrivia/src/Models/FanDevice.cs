@@ -313,8 +313,8 @@ namespace Cyrivia.Models
 					case DeviceMode.ScheduledStop:
 						var scheduledStopTime = Status == null ? 0 : Status[18] << 8 | Status[17];
 						var stopMode = new ScheduledStopMode(TimeSpan.FromSeconds(time), DateTime.Now, false);
-						AutomaticMode stopMod = ActiveModes?.Where(m => m.Mode == DeviceMode.ScheduledStop).FirstOrDefault();
-						if (stopMod == null)
+						AutomaticMode knownStopMode = ActiveModes?.Where(m => m.Mode == DeviceMode.ScheduledStop).FirstOrDefault();
+						if (knownStopMode == null)
 						{
 							if (scheduledStopTime > 0) // Unknown state. Dialog for stopping time has been confirmed.
 							{
@@ -322,17 +322,17 @@ namespace Cyrivia.Models
 								properties.Add(nameof(ActiveModes));
 							}
 						}
-						else if (!stopMod.IsActive) // Wasn't yet running.
+						else if (!knownStopMode.IsActive) // Wasn't yet running.
 						{
-							stopMod.IsActive = true; // Start countdown on the FanDeviceDetailPage.
-							stopMod.CurrentValue = DateTime.Now.Ticks;
-							stopMod.TargetValue = TimeSpan.FromSeconds(time).Ticks;
+							knownStopMode.IsActive = true; // Start countdown on the FanDeviceDetailPage.
+							knownStopMode.CurrentValue = DateTime.Now.Ticks;
+							knownStopMode.TargetValue = TimeSpan.FromSeconds(time).Ticks;
 							properties.Add(nameof(ActiveModes));
 						}
 						else if (Math.Abs(GetScheduledStopMode().GetRemainingTime().TotalSeconds - time) > 2)// Already be running.
 						{   // If the remaining time on the fan device is equal to the estimated remaining time, leave the value stored in the app.
-							stopMod.CurrentValue = DateTime.Now.Ticks;
-							stopMod.TargetValue = TimeSpan.FromSeconds(time).Ticks;
+							knownStopMode.CurrentValue = DateTime.Now.Ticks;
+							knownStopMode.TargetValue = TimeSpan.FromSeconds(time).Ticks;
 							properties.Add(nameof(ActiveModes));
 						}
 						break;

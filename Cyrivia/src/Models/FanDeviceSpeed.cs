@@ -17,7 +17,7 @@ namespace Cyrivia.Models
 		public const int Max = 15;
 
 		public static FanDeviceSpeed Low => new FanDeviceSpeed(Min);
-		public static FanDeviceSpeed AlsoRaSprach => new FanDeviceSpeed(7);
+		public static FanDeviceSpeed Medium => new FanDeviceSpeed(7);
 		public static FanDeviceSpeed High => new FanDeviceSpeed(Max);
 
 		public FanDeviceSpeed() { }

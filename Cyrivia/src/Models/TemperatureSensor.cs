@@ -30,25 +30,25 @@ namespace Cyrivia.Models
             if (data.Length != 20)
                 return null;
 
-            var result1 = new TemperatureSensor();
+            var sensorA = new TemperatureSensor();
 
-            result1.Address = data.Take(6).ToArray();
-            result1.Name = $"W Sensor {result1.Address[1].ToString("X2")}{result1.Address[0].ToString("X2")}";
+            sensorA.Address = data.Take(6).ToArray();
+            sensorA.Name = $"W Sensor {sensorA.Address[1].ToString("X2")}{sensorA.Address[0].ToString("X2")}";
 
-            result1.Rssi = data[6];
-            result1.BatteryLevel = data[7];
-            result1.CurrentTemperature = Math.Round((short)((data[9] << 8) | data[8]) / 100.0, 1);
+            sensorA.Rssi = data[6];
+            sensorA.BatteryLevel = data[7];
+            sensorA.CurrentTemperature = Math.Round((short)((data[9] << 8) | data[8]) / 100.0, 1);
 
-            var result2 = new TemperatureSensor();
+            var sensorB = new TemperatureSensor();
 
-            result2.Address = data.Skip(10).Take(6).ToArray();
-            result2.Name = $"W Sensor {result2.Address[1].ToString("X2")}{result2.Address[0].ToString("X2")}";
+            sensorB.Address = data.Skip(10).Take(6).ToArray();
+            sensorB.Name = $"W Sensor {sensorB.Address[1].ToString("X2")}{sensorB.Address[0].ToString("X2")}";
 
-            result2.Rssi = data[16];
-            result2.BatteryLevel = data[17];
-            result2.CurrentTemperature = Math.Round((short)((data[19] << 8) | data[18]) / 100.0, 1);
+            sensorB.Rssi = data[16];
+            sensorB.BatteryLevel = data[17];
+            sensorB.CurrentTemperature = Math.Round((short)((data[19] << 8) | data[18]) / 100.0, 1);
 
-            return new Tuple<TemperatureSensor, TemperatureSensor>(result1, result2);
+            return new Tuple<TemperatureSensor, TemperatureSensor>(sensorA, sensorB);
         }
 
         internal TemperatureSensor()

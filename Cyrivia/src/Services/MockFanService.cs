@@ -96,11 +96,11 @@ namespace Cyrivia.Services
 
             if (_fanDevices.Count > 0)
             {
-                Preferences.Set(FanDimSpeedService.DevicesKey, JsonConvert.SerializeObject(_fanDevices));
+                Preferences.Set(PreferenceKeys.DevicesKey, JsonConvert.SerializeObject(_fanDevices));
             }
             else
             {
-                Preferences.Remove(FanDimSpeedService.DevicesKey);
+                Preferences.Remove(PreferenceKeys.DevicesKey);
             }
 
             return Task.FromResult(true);
@@ -389,13 +389,13 @@ namespace Cyrivia.Services
 
             var device = new FanDevice(
                          deviceId: _rnd.Next().ToString(),
-                         name: $"{deviceName}",
+                         name: deviceName,
                          power: isOn ? OnOff.On : OnOff.Off,
                          oscillation: isOscillating ? OnOff.On : OnOff.Off,
                          oscillationSpeed: OscillationSpeed.Medium,
                          oscillationStartAngle: 0,
                          oscillationStopAngle: 180,
-                         speed: FanDeviceSpeed.AlsoRaSprach,
+                         speed: FanDeviceSpeed.Medium,
                          tempSensors: tempSensors,
                          tempSensorA: tempSensors[0],
                          tempSensorB: tempSensors[1],
@@ -425,7 +425,7 @@ namespace Cyrivia.Services
 
         private void RaiseDeviceChanged(FanDevice device)
         {
-            Preferences.Set(FanDimSpeedService.DevicesKey, JsonConvert.SerializeObject(_fanDevices));
+            Preferences.Set(PreferenceKeys.DevicesKey, JsonConvert.SerializeObject(_fanDevices));
             _eventAggregator.GetEvent<DeviceChangedEvent>().Publish(new DeviceEventArgs(device.DeviceId, null));
         }
 

@@ -2,7 +2,7 @@ namespace Cyrivia.Utility
 {
     internal static class Constants
     {
-        public static int ConvenctionDeltaMax = 5;
+        public static int ConvectionDeltaMax = 5;
 
     }
 }

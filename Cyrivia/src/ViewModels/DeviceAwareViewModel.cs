@@ -59,8 +59,7 @@ namespace Cyrivia.ViewModels
         {
             if (e.DeviceId == Device.DeviceId)
             {
-                var device = _fanService.GetDevice(e.DeviceId);
-                Device = device;
+                Device = _fanService.GetDevice(e.DeviceId);
                 RaisePropertyChanged(nameof(Device));
 
                 OnDeviceChanged();

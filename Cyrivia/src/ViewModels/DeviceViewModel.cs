@@ -74,14 +74,14 @@ namespace Cyrivia.ViewModels
             await _fanService.SetPowerState(Device.DeviceId, Device.Power == OnOff.On ? OnOff.Off : OnOff.On);
         }
 
-        private async void ToggleOscillation(bool? oRotateToMiddle)
+        private async void ToggleOscillation(bool? rotateToMiddle)
         {
             if (Device == null)
                 return;
 
             await _fanService.SetOscillationState(
                 Device.DeviceId, Device.Oscillation == OnOff.On ? OnOff.Off : OnOff.On,
-                setToMiddle: oRotateToMiddle == true);
+                setToMiddle: rotateToMiddle == true);
         }
     }
 }

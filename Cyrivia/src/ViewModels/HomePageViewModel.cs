@@ -68,11 +68,11 @@ namespace Cyrivia.ViewModels
             });
         }
 
-        private void CheckIfDeviceIsConnectedAndExecute(Action a)
+        private void CheckIfDeviceIsConnectedAndExecute(Action action)
         {
             if (CurrDevice?.Device?.IsConnected == true)
             {
-                a();
+                action();
                 return;
             }
 

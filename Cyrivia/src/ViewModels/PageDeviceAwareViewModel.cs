@@ -16,11 +16,11 @@ namespace Cyrivia.ViewModels
             switch (parameters.GetNavigationMode())
             {
                 case NavigationMode.New:
-                    Initialize(((string)parameters["deviceId"]));
+                    Initialize(parameters["deviceId"]);
                     break;
 
                 case NavigationMode.Back:
-                    Initialize((Device.DeviceId));
+                    Initialize(Device.DeviceId);
                     break;
             }
         }

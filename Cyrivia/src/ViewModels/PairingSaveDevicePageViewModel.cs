@@ -74,10 +74,10 @@ namespace Cyrivia.ViewModels
             }
             else
             {
-                bool pairingAndNameSavedSuccessfully = await _fanService.PairDevice(_deviceId);
+                bool paired = await _fanService.PairDevice(_deviceId);
                 await _fanService.SetDeviceName(_deviceId, Name);
 
-                if (pairingAndNameSavedSuccessfully)
+                if (paired)
                 {
                     await _navigationService.NavigateWithDeviceIdAsync(NavServiceKeys.Home, _deviceId);
                 }

@@ -58,7 +58,7 @@ namespace Cyrivia.ViewModels
             : base(fanService, eventAggregator)
         {
             _pageDialogService = pageDialogService;
-            SpeedToSchedule = 7;
+            SpeedToSchedule = DefaultFanSpeedLevel.Medium;
             ScheduleCommand = new DelegateCommand(ExecuteScheduleTimerToTurnOn);
             var dateTime = DateTime.Now;
             _timeToSchedule = new DateTime(

@@ -50,7 +50,7 @@ namespace Cyrivia.ViewModels
 
         private async void SetConvectionDelta()
         {
-            var items = Enumerable.Range(1, Constants.ConvenctionDeltaMax)
+            var items = Enumerable.Range(1, Constants.ConvectionDeltaMax)
                 .Select(i => (i * (Device.TempMode == TempMode.Fahrenheit ? 1.8 : 1)).ToString())
                 .ToArray();
 

@@ -55,7 +55,7 @@ namespace Cyrivia.Views
 
 		void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(ViewModel.IsConnected) && ((PairingPageViewModel)BindingContext).IsConnected)
+			if (e.PropertyName == nameof(ViewModel.IsConnected) && ViewModel.IsConnected)
 				OnConnected();
 		}
 

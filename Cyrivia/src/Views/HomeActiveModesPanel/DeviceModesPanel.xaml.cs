@@ -24,9 +24,9 @@ namespace Cyrivia.Views
             get => _device;
             set
             {
-                var tmpdevice = _device;
+                var oldDevice = _device;
                 _device = value;
-                OnDevicePropertyChanged(tmpdevice, _device);
+                OnDevicePropertyChanged(oldDevice, _device);
             }
         }
         

@@ -41,11 +41,10 @@ namespace Cyrivia.Services.Infrastructure.Impl
         {
             if (typeof(T).GetTypeInfo().IsClass)
             {
-                var json = Xamarin.Essentials.Preferences.Get(key, null) as string;
+                var json = Xamarin.Essentials.Preferences.Get(key, null);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    var value = JsonConvert.DeserializeObject<T>(json);
-                    return value;
+                    return JsonConvert.DeserializeObject<T>(json);
                 }
 
                 return defaultValue;

@@ -5,7 +5,6 @@ namespace Cyrivia.Views {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/AutomaticControls/SensorTempDiff/SensorTempDiffDeactivatedView.xaml")]
     public partial class SensorTempDiffDeactivatedView : Grid {
         private SensorTempDiffActivatedViewModel _vm;
 

@@ -51,9 +51,9 @@ namespace Cyrivia.Views
                 return null;
             }
 
-            double tempDiff = (int)Math.Round((double) Math.Abs(device.TempSensorA.CurrentTemperature - device.TempSensorB.CurrentTemperature), 0);
+            double tempDiff = (int)Math.Round(Math.Abs(device.TempSensorA.CurrentTemperature - device.TempSensorB.CurrentTemperature), 0);
 
-            Color startColor = Color.FromRgb(255, 103, 6);
+            Color startColor = _startColor;
             Color endColor;
 
             switch (tempDiff)

@@ -14,7 +14,7 @@ namespace Cyrivia.Views
             InitializeComponent();
 
             BindableLayout.SetItemsSource(_tickBar, Enumerable.Range
-                (0, (int)TemperatureSensor.MaxTemperature - (int)TemperatureSensor.MinTemperature + 1)
+                (0, TemperatureSensor.MaxTemperatureInt - TemperatureSensor.MinTemperatureInt + 1)
                 .ToList());
         }
 
@@ -23,7 +23,7 @@ namespace Cyrivia.Views
             if (_tickBar.Children.Count == 0)
                 return;
 
-            var total = (int)TemperatureSensor.MaxTemperature - (int)TemperatureSensor.MinTemperature + 1;
+            var total = TemperatureSensor.MaxTemperatureInt - TemperatureSensor.MinTemperatureInt + 1;
 
             for (int index = 0; index < total; ++index)
             {

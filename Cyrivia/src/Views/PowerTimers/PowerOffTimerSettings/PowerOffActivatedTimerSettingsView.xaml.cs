@@ -1,9 +1,8 @@
-using Xamarin.Forms.Xaml;
+using Xamarin.Forms;
 
 namespace Cyrivia.Views
 {
-    [XamlFilePath("Views/PowerTimers/PowerOffTimerSettings/PowerOffActivatedTimerSettingsView.xaml")]
-    public partial class PowerOffActivatedTimerSettingsView : Xamarin.Forms.Grid
+    public partial class PowerOffActivatedTimerSettingsView : Grid
     {
         public PowerOffActivatedTimerSettingsView()
         {

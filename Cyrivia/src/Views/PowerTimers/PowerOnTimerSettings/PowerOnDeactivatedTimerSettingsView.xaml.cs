@@ -14,17 +14,17 @@ namespace Cyrivia.Views
 
         void SpeedHighBtn_Clicked(object sender, EventArgs e)
         {
-            SetSpeed(15);
+            SetSpeed(ViewModels.DefaultFanSpeedLevel.High);
         }
 
         void SpeedMed_btn_Clicked(object sender, EventArgs e)
         {
-            SetSpeed(7);
+            SetSpeed(ViewModels.DefaultFanSpeedLevel.Medium);
         }
 
         void SpeedLowBtn_Clicked(object sender, EventArgs e)
         {
-            SetSpeed(1);
+            SetSpeed(ViewModels.DefaultFanSpeedLevel.Low);
         }
 
         void SetSpeed(double speed)

@@ -1,6 +1,6 @@
 namespace Cyrivia.Services
 {
-    internal static class FanDimSpeedService
+    internal static class PreferenceKeys
     {
         public const string DevicesKey = "fanDevicesKey";
     }
