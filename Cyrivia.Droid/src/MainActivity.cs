@@ -85,8 +85,8 @@ namespace Cyrivia.Droid {
                             CrossCurrentActivity.Current.Activity.StartActivity(enableBtIntent);
                             break;
                         case global::Android.Bluetooth.State.On:
-                            var mian = global::Prism.PrismApplicationBase.Current.Container.Resolve<IFanService>();
-                            mian?.ApplicationResume();
+                            var fanService = global::Prism.PrismApplicationBase.Current.Container.Resolve<IFanService>();
+                            fanService?.ApplicationResume();
                             break;
                     }
                     break;

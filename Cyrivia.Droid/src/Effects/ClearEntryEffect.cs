@@ -37,8 +37,8 @@ namespace Cyrivia.Droid.Effects
 
         private void UpdateClearBtn(bool showBtn)
         {
-            var x = showBtn ? GetCloseButtonDrawable() : null;
-            EditText.SetCompoundDrawablesWithIntrinsicBounds(null, null, x, null);
+            var closeButton = showBtn ? GetCloseButtonDrawable() : null;
+            EditText.SetCompoundDrawablesWithIntrinsicBounds(null, null, closeButton, null);
         }
 
         private void AfterTextChanged(object sender, Android.Text.AfterTextChangedEventArgs e)
@@ -56,9 +56,9 @@ namespace Cyrivia.Droid.Effects
 
         private void Touched(object sender, AView.TouchEventArgs e)
         {
-            var v = e.Event;
+            var motionEvent = e.Event;
             var start = EditText.Width - EditText.CompoundPaddingRight;
-            if (v.Action == Android.Views.MotionEventActions.Up && EditText.GetCompoundDrawables()[2] != null && v.GetX() >= start)
+            if (motionEvent.Action == Android.Views.MotionEventActions.Up && EditText.GetCompoundDrawables()[2] != null && motionEvent.GetX() >= start)
             {
                 EditText.Text = null;
             }

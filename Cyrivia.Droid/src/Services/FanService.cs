@@ -290,20 +290,20 @@ namespace Cyrivia.Services
                 }
             });
         }
-        public void OnDescriptorWrite(string addressess, GattStatus status)
+        public void OnDescriptorWrite(string address, GattStatus status)
         {
             CrossCurrentActivity.Current.Activity.RunOnUiThread(() =>
             {
-                if (!_decriptorWrite.ContainsKey(addressess))
+                if (!_decriptorWrite.ContainsKey(address))
                     return;
 
                 if (status == GattStatus.Success)
                 {
-                    _decriptorWrite[addressess]?.TrySetResult(true);
+                    _decriptorWrite[address]?.TrySetResult(true);
                 }
                 else
                 {
-                    _decriptorWrite[addressess]?.TrySetResult(false);
+                    _decriptorWrite[address]?.TrySetResult(false);
                 }
             });
         }
@@ -803,8 +803,8 @@ namespace Cyrivia.Services
             // Turn fan on if scheduling
             if (mode.Mode == DeviceMode.ScheduledStop)
             {
-                var extent = device.ActiveModes.Where(d => d.Mode == DeviceMode.ScheduledStart).FirstOrDefault();
-                if (extent == null)
+                var scheduledStart = device.ActiveModes.Where(d => d.Mode == DeviceMode.ScheduledStart).FirstOrDefault();
+                if (scheduledStart == null)
                 {
                     if (device.Power == OnOff.Off)
                     {
@@ -897,16 +897,16 @@ namespace Cyrivia.Services
             if (setToMiddle && device.Oscillation == OnOff.On)
             {
                 // middle performs one oscillation then stops in middle, but this fans implementation just toggles, so we have to turn off
-                var result0 = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[1]);
-                if (!result0)
+                var result = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[1]);
+                if (!result)
                 {
                     return false;
                 }
             }
             else
             {
-                var result1 = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[] { 3 });
-                if (!result1)
+                var result = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[] { 3 });
+                if (!result)
                 {
                     return false;
                 }
@@ -921,8 +921,8 @@ namespace Cyrivia.Services
             if (device == null || device.ConnectionState != ConnectionState.Connected || device.NativeObject == null)
                 return false;
 
-            var result1 = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[] { 2 });
-            if (!result1)
+            var result = await WriteValue(device.NativeObject as BluetoothGatt, WILLIWAWSERVICE, COMMAND, new byte[] { 2 });
+            if (!result)
             {
                 return false;
             }
@@ -982,7 +982,7 @@ namespace Cyrivia.Services
                 return false;
             }
 
-            device.Speed.Value = (double)((byte)speed.Value);
+            device.Speed.Value = (byte)speed.Value;
             RaiseDeviceChanged(device, new List<string> { "Speed" });
             return true;
         }

@@ -81,7 +81,7 @@ namespace Cyrivia.Droid.Services
                     false,
                     this);
 
-            var connected = await Task.WhenAny(_executed.Task,
+            await Task.WhenAny(_executed.Task,
                         Task.Delay(TimeSpan.FromSeconds(5)));
 
             if (_executed.Task.IsCompleted && _executed.Task.IsCompletedSuccessfully && _executed.Task.Result)
@@ -97,7 +97,7 @@ namespace Cyrivia.Droid.Services
                 {
                     Device.DiscoverServices();
                     await Task.WhenAny(_executed.Task,
-                        Task.Delay(TimeSpan.FromSeconds(5)));
+                        Task.Delay(TIMEOUT_COMMAND));
                 }
 
                 DFUService = Device.Services?.Where(s => s.Uuid.Equals(DFUSERVICE))?.FirstOrDefault();
@@ -499,7 +499,6 @@ namespace Cyrivia.Droid.Services
         {
             var checksum = new ObjectChecksum();
             int retry = 0;
-            retry = 0;
             while (retry < MaxRetries)
             {
                 try
@@ -602,14 +601,13 @@ namespace Cyrivia.Droid.Services
                         break;
                     }
 
-                    var r = await TransferData(crc, file, objectOffset, endOffset);
-                    if (r <= 0)
+                    var bytesWritten = await TransferData(crc, file, objectOffset, endOffset);
+                    if (bytesWritten <= 0)
                     {
                         break;
                     }
 
-                    var availableToWrite = r;
-                    objectOffset += availableToWrite;
+                    objectOffset += bytesWritten;
                     OnFirmwareProgressChanged?.Invoke((float)objectOffset / (float)firmwareSize, DateTime.Now - DFUStartTime);
                 }
 
