@@ -19,7 +19,9 @@ namespace Cyrivia.Tests
             app.WaitFor("Label \"15\" [_speedLabel]");
             Assert.Contains("07:45AM", app.Screen);
 
-            app.Do("tap _imgBtnShowTimerSettings", "tap Cancel power-on", "swipe _carouselView left", "set _sliderView Value 4", "tap Set power-off");
+            app.Do("tap _imgBtnShowTimerSettings", "tap Cancel power-on");
+            app.WaitFor("Set power-on");   // the cancel waits for the fan's answer; a write sent before it would share its slot
+            app.Do("swipe _carouselView left", "set _sliderView Value 4", "tap Set power-off");
             app.WaitFor("Cancel power-off");
             var home = app.Do("back");
             Assert.DoesNotContain("timerPowerOn", home);
